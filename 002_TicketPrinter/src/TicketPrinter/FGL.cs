@@ -53,10 +53,10 @@ namespace TicketPrinter
       // Length of the main part: at 300 dpi, 4 * (300 + 8) = 1232 dots.
       int vMax = (4 * (settings.dpi + LinesSpace));
       sb.Append(clFGLFonts.PrintStr(t.CompanyName, v, 10, hw - 20, clFGLFonts.Prop[TPFGLFont.Large].bh, TPFGLFont.Large, Allignment.Center, AllignmentVertical.Center, Rotation.Left, out dY, out dX, 1, true));
-      v += dX;
+      v += dY;
 
       sb.Append(clFGLFonts.PrintStr(t.Website, v, h, hw - 20, clFGLFonts.Prop[TPFGLFont.Large].bh, TPFGLFont.Large, Allignment.Center, AllignmentVertical.Center, Rotation.Left, out dY, out dX, 1));
-      v += dX + 5;
+      v += dY + 5;
 
       int hAddress = h;
       int vAddress = v;
@@ -534,7 +534,7 @@ namespace TicketPrinter
     }
 
     public static string PrintStr(string s, int x, int y, int maxL, int maxH, TPFGLFont font, Allignment hAlign,
-                                  AllignmentVertical vAlign, Rotation rotation, out int deltaX, out int deltaY, int maxRatio, bool inverse = false)
+                                  AllignmentVertical vAlign, Rotation rotation, out int deltaX, out int deltaY, int maxRatio = 1, bool inverse = false)
     {
       TPFGLFont t;
       return PrintStr(s, x, y, maxL, maxH, font, hAlign, vAlign, rotation, out deltaX, out deltaY, maxRatio, out t, inverse);

@@ -1,0 +1,37 @@
+using System;
+using System.Reflection;
+using Garbevo;
+using TicketPrinter;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace TicketPrinter.Tests
+{
+    static class Helpers
+    {
+        public static clPrintableTicket Ticket(long barcode = 123456789, string title = "Grand Concert", string section = "Orchestra",
+                                               string row = "A", int seat = 12, string serviceCharge = "1.50", string batchSize = "")
+        {
+            return new clPrintableTicket(100, "\"Acme Tickets\"", "acme.example", "City Hall", "1 Main St", title, "Evening",
+                new DateTime(2026, 5, 1, 20, 0, 0), true, 0, section, row, seat, "25.00", serviceCharge, barcode, "3", "No refunds", batchSize);
+        }
+
+        public static clBoxOfficeSettings Paper(decimal width, int dpi)
+        {
+            return new clBoxOfficeSettings { dpi = dpi, paperWidth = width, paperHeight = 5.5m, hasStub = true };
+        }
+
+        public static T Get<T>(object o, string name)
+        {
+            Type t = o.GetType();
+            while (t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public) == null) t = t.BaseType;
+            return (T)t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
+        }
+
+        public static object Call(object o, string name, params object[] args)
+        {
+            return o.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(o, args);
+        }
+    }
+}

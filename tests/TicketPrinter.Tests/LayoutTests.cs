@@ -1,0 +1,87 @@
+using System.Drawing;
+using System.Text;
+using System.Text.RegularExpressions;
+using Garbevo;
+using TicketPrinter;
+using Xunit;
+using static TicketPrinter.Tests.Helpers;
+
+namespace TicketPrinter.Tests
+{
+    public class LayoutTests
+    {
+        [Theory]
+        [InlineData(2)]
+        [InlineData(3.25)]
+        public void FglTicketCarriesItsFieldsInFglFontsAndEndsWithPrint(double width)
+        {
+            StringBuilder sb = new StringBuilder();
+            FGL.PrintTicket(Ticket(), sb, Paper((decimal)width, 300));
+            string s = sb.ToString();
+            Assert.EndsWith("<p>", s);
+            Assert.Contains("Acme Tickets", s);
+            Assert.Contains("Grand Concert", s);
+            Assert.Contains("Orchestra", s);
+            Assert.Matches(new Regex("<F(6|12)><HW\\d+,\\d+>Acme Tickets"), s);
+        }
+
+        [Theory]
+        [InlineData(2)]
+        [InlineData(3.25)]
+        public void ZplTicketCarriesItsFieldsInZplFontsBetweenStartAndEnd(double width)
+        {
+            StringBuilder sb = new StringBuilder();
+            ZPL.PrintTicket(Ticket(), sb, Paper((decimal)width, 203));
+            string s = sb.ToString();
+            Assert.StartsWith("^XA", s);
+            Assert.EndsWith("^XZ", s.TrimEnd());
+            Assert.Matches(new Regex("\\^A[A-HO-V][NRIB],[\\d.]+,[\\d.]+\\^FH_\\^FDGrand Concert\\^FS"), s);
+            Assert.Contains("^FDOrchestra^FS", s);
+        }
+
+        [Fact]
+        public void ImageTicketIsDrawnAtThePaperSize()
+        {
+            using (Image img = clIMGThermalTicket.PrintTicket(Ticket(), Paper(2, 203)))
+            {
+                Assert.Equal(new Size(406, 1116), img.Size);
+                Bitmap b = (Bitmap)img;
+                bool anyDark = false;
+                for (int x = 0; x < b.Width && !anyDark; x += 2)
+                    for (int y = 0; y < b.Height && !anyDark; y += 2)
+                        anyDark = b.GetPixel(x, y).GetBrightness() < 0.5;
+                Assert.True(anyDark);
+            }
+        }
+
+        [Fact]
+        public void EmptyZplTicketIsEmptyForNoPaperHeight()
+        {
+            Assert.Equal("", ZPL.EmptyTicket(new clBoxOfficeSettings { dpi = 203, paperWidth = 2, paperHeight = 0 }));
+            Assert.EndsWith("Aligning paper^FS^XZ", ZPL.EmptyTicket(Paper(2, 203)));
+        }
+
+        [Fact]
+        public void FglTextShrinksThenIsCutToFit()
+        {
+            int dx, dy;
+            TPFGLFont used;
+            string s = clFGLFonts.PrintStr("ABCDEFGHIJ", 0, 0, 50, 100, TPFGLFont.Large, Allignment.Left, AllignmentVertical.Top, Rotation.None, out dx, out dy, 1, out used);
+            Assert.Equal(TPFGLFont.Font1, used);
+            Assert.Contains("<F1><HW1,1>ABCDEFG", s);
+            Assert.DoesNotContain("ABCDEFGH", s);
+            Assert.Equal("", clFGLFonts.PrintStr("  ", 0, 0, 100, 100, TPFGLFont.Large, Allignment.Left, AllignmentVertical.Top, Rotation.None, out dx, out dy));
+        }
+
+        [Fact]
+        public void ZplTextShrinksThenIsCutToFit()
+        {
+            int dx, dy;
+            TPZPLFont used;
+            string wide = clZPLFonts.PrintStr("A LONG TITLE LINE", 0, 0, 60, 100, TPZPLFont.V, Allignment.Left, AllignmentVertical.Top, Rotation.None, out dx, out dy, 1, 1, out used);
+            Assert.NotEqual(TPZPLFont.V, used);
+            Assert.Contains("^A" + used, wide);
+            Assert.DoesNotContain("A LONG TITLE LINE", wide);
+        }
+    }
+}
