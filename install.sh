@@ -3,4 +3,4 @@
 set -e
 SUDO=""; [ "$(id -u)" = 0 ] || SUDO=sudo
 $SUDO apt-get update
-DEBIAN_FRONTEND=noninteractive $SUDO apt-get install -y mono-complete xvfb xauth socat cups gcc
+DEBIAN_FRONTEND=noninteractive $SUDO apt-get install -y mono-complete xvfb xauth socat cups gcc iputils-ping

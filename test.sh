@@ -6,4 +6,10 @@ export MONO_IOMAP=all
 # TPSettings.xml lies in the parent of the settings folder: the tests keep theirs apart.
 export XDG_CONFIG_HOME="$(mktemp -d)/config"
 mkdir -p "$XDG_CONFIG_HOME"
-xvfb-run -a dotnet test TicketPrinter.slnx
+dotnet build TicketPrinter.slnx
+# The stand-ins of the printer and of Windows; COM1 appears in the tests' working folder.
+source stubs/standins.sh
+TESTDIR="$PWD/tests/TicketPrinter.Tests/bin/Debug/net48"
+standins_start "$TESTDIR"
+trap standins_stop EXIT
+xvfb-run -a dotnet test TicketPrinter.slnx --no-build

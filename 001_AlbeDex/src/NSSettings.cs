@@ -49,7 +49,8 @@ namespace AlbeDex
                     object value = field.GetValue(null);
                     if (value == null) continue;
                     XmlElement e = doc.CreateElement(field.Name);
-                    e.InnerText = Convert.ToString(value, CultureInfo.InvariantCulture);
+                    string text = Convert.ToString(value, CultureInfo.InvariantCulture);
+                    if (text != "") e.InnerText = text;
                     root.AppendChild(e);
                 }
                 doc.Save(path);

@@ -48,6 +48,11 @@ namespace TicketPrinter
             this.IP_Address = new System.Windows.Forms.TextBox();
             this.FrmOperation = new System.Windows.Forms.GroupBox();
             this.CmdPath = new System.Windows.Forms.Button();
+            this.CmdStatusPorts = new System.Windows.Forms.Button();
+            this.CmdFGLForPCL = new System.Windows.Forms.Button();
+            this.CmdEthMode = new System.Windows.Forms.Button();
+            this.CmdPathType = new System.Windows.Forms.Button();
+            this.CmdBiDirParallel = new System.Windows.Forms.Button();
             this.Cmd_Logo_Test = new System.Windows.Forms.Button();
             this.CmdOther = new System.Windows.Forms.Button();
             this.CmdTTF = new System.Windows.Forms.Button();
@@ -222,6 +227,7 @@ namespace TicketPrinter
             this.OptOff.TabIndex = 14;
             this.OptOff.Text = "Off";
             this.OptOff.UseVisualStyleBackColor = true;
+            this.OptOff.CheckedChanged += new System.EventHandler(this.OptOff_CheckedChanged);
             // 
             // OptOn
             // 
@@ -234,6 +240,7 @@ namespace TicketPrinter
             this.OptOn.TabStop = true;
             this.OptOn.Text = "On";
             this.OptOn.UseVisualStyleBackColor = true;
+            this.OptOn.CheckedChanged += new System.EventHandler(this.OptOn_CheckedChanged);
             // 
             // FrmStatus
             // 
@@ -415,6 +422,11 @@ namespace TicketPrinter
             // 
             // FrmOperation
             // 
+            this.FrmOperation.Controls.Add(this.CmdStatusPorts);
+            this.FrmOperation.Controls.Add(this.CmdFGLForPCL);
+            this.FrmOperation.Controls.Add(this.CmdEthMode);
+            this.FrmOperation.Controls.Add(this.CmdPathType);
+            this.FrmOperation.Controls.Add(this.CmdBiDirParallel);
             this.FrmOperation.Controls.Add(this.CmdPath);
             this.FrmOperation.Controls.Add(this.Cmd_Logo_Test);
             this.FrmOperation.Controls.Add(this.CmdOther);
@@ -430,10 +442,65 @@ namespace TicketPrinter
             this.FrmOperation.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.FrmOperation.Location = new System.Drawing.Point(14, 144);
             this.FrmOperation.Name = "FrmOperation";
-            this.FrmOperation.Size = new System.Drawing.Size(747, 102);
+            this.FrmOperation.Size = new System.Drawing.Size(747, 150);
             this.FrmOperation.TabIndex = 45;
             this.FrmOperation.TabStop = false;
             this.FrmOperation.Text = "Printer Operation";
+            // 
+            // CmdStatusPorts
+            // 
+            this.CmdStatusPorts.BackColor = System.Drawing.SystemColors.ControlDark;
+            this.CmdStatusPorts.Location = new System.Drawing.Point(23, 87);
+            this.CmdStatusPorts.Name = "CmdStatusPorts";
+            this.CmdStatusPorts.Size = new System.Drawing.Size(140, 25);
+            this.CmdStatusPorts.TabIndex = 12;
+            this.CmdStatusPorts.Text = "Status Ports";
+            this.CmdStatusPorts.UseVisualStyleBackColor = false;
+            this.CmdStatusPorts.Click += new System.EventHandler(this.CmdStatusPorts_Click);
+            // 
+            // CmdFGLForPCL
+            // 
+            this.CmdFGLForPCL.BackColor = System.Drawing.SystemColors.ControlDark;
+            this.CmdFGLForPCL.Location = new System.Drawing.Point(206, 87);
+            this.CmdFGLForPCL.Name = "CmdFGLForPCL";
+            this.CmdFGLForPCL.Size = new System.Drawing.Size(140, 25);
+            this.CmdFGLForPCL.TabIndex = 13;
+            this.CmdFGLForPCL.Text = "FGL For PCL";
+            this.CmdFGLForPCL.UseVisualStyleBackColor = false;
+            this.CmdFGLForPCL.Click += new System.EventHandler(this.CmdFGLForPCL_Click);
+            // 
+            // CmdEthMode
+            // 
+            this.CmdEthMode.BackColor = System.Drawing.SystemColors.ControlDark;
+            this.CmdEthMode.Location = new System.Drawing.Point(386, 87);
+            this.CmdEthMode.Name = "CmdEthMode";
+            this.CmdEthMode.Size = new System.Drawing.Size(140, 25);
+            this.CmdEthMode.TabIndex = 14;
+            this.CmdEthMode.Text = "Ethernet Port Mode";
+            this.CmdEthMode.UseVisualStyleBackColor = false;
+            this.CmdEthMode.Click += new System.EventHandler(this.CmdEthMode_Click);
+            // 
+            // CmdPathType
+            // 
+            this.CmdPathType.BackColor = System.Drawing.SystemColors.ControlDark;
+            this.CmdPathType.Location = new System.Drawing.Point(574, 87);
+            this.CmdPathType.Name = "CmdPathType";
+            this.CmdPathType.Size = new System.Drawing.Size(140, 25);
+            this.CmdPathType.TabIndex = 15;
+            this.CmdPathType.Text = "Path Type";
+            this.CmdPathType.UseVisualStyleBackColor = false;
+            this.CmdPathType.Click += new System.EventHandler(this.CmdPathType_Click);
+            // 
+            // CmdBiDirParallel
+            // 
+            this.CmdBiDirParallel.BackColor = System.Drawing.SystemColors.ControlDark;
+            this.CmdBiDirParallel.Location = new System.Drawing.Point(23, 111);
+            this.CmdBiDirParallel.Name = "CmdBiDirParallel";
+            this.CmdBiDirParallel.Size = new System.Drawing.Size(140, 25);
+            this.CmdBiDirParallel.TabIndex = 16;
+            this.CmdBiDirParallel.Text = "Bi-Directional Parallel";
+            this.CmdBiDirParallel.UseVisualStyleBackColor = false;
+            this.CmdBiDirParallel.Click += new System.EventHandler(this.CmdBiDirParallel_Click);
             // 
             // CmdPath
             // 
@@ -554,6 +621,7 @@ namespace TicketPrinter
             this.CmdPCLFF.TabIndex = 1;
             this.CmdPCLFF.Text = "PCL Form Feed";
             this.CmdPCLFF.UseVisualStyleBackColor = false;
+            this.CmdPCLFF.Click += new System.EventHandler(this.CmdPCLFF_Click);
             // 
             // CmdFGLFF
             // 
@@ -581,9 +649,9 @@ namespace TicketPrinter
             // 
             this.FrmMessage.Controls.Add(this.lstResult);
             this.FrmMessage.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.FrmMessage.Location = new System.Drawing.Point(15, 252);
+            this.FrmMessage.Location = new System.Drawing.Point(15, 300);
             this.FrmMessage.Name = "FrmMessage";
-            this.FrmMessage.Size = new System.Drawing.Size(746, 310);
+            this.FrmMessage.Size = new System.Drawing.Size(746, 262);
             this.FrmMessage.TabIndex = 48;
             this.FrmMessage.TabStop = false;
             this.FrmMessage.Text = "Messages";
@@ -595,7 +663,7 @@ namespace TicketPrinter
             this.lstResult.ItemHeight = 15;
             this.lstResult.Location = new System.Drawing.Point(6, 13);
             this.lstResult.Name = "lstResult";
-            this.lstResult.Size = new System.Drawing.Size(729, 289);
+            this.lstResult.Size = new System.Drawing.Size(729, 241);
             this.lstResult.TabIndex = 40;
             // 
             // FrmParallel
@@ -963,6 +1031,11 @@ namespace TicketPrinter
         private System.Windows.Forms.Button CmdPCLFF;
         private System.Windows.Forms.Button CmdFGLFF;
         private System.Windows.Forms.Button CmdPath;
+        private System.Windows.Forms.Button CmdStatusPorts;
+        private System.Windows.Forms.Button CmdFGLForPCL;
+        private System.Windows.Forms.Button CmdEthMode;
+        private System.Windows.Forms.Button CmdPathType;
+        private System.Windows.Forms.Button CmdBiDirParallel;
         private System.Windows.Forms.Button CmdRead;
         private System.Windows.Forms.GroupBox FrmMessage;
         private System.Windows.Forms.ListBox lstResult;

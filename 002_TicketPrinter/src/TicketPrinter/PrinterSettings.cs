@@ -23,7 +23,7 @@ namespace TicketPrinter
 
         public static bool checking_for_data = false;
         public static bool wait_status = false;
-        public static bool speaking = false;
+        public static bool speaking = true;
 
         public bool AutoCloseOnSuccess = false;
         public string incoming;
@@ -915,11 +915,61 @@ namespace TicketPrinter
         }
 
         //------------------------------------------------------------------
+        // Choose the port(s) that return status
+        //------------------------------------------------------------------
+        private void CmdStatusPorts_Click(object sender, EventArgs e)
+        {
+            choice_index = 11;      // Send opening index number to Choice form
+            FrmChoice c = new FrmChoice(this);
+            c.Show();
+        }
+
+        //------------------------------------------------------------------
+        // Enable FGL commands for PCL
+        //------------------------------------------------------------------
+        private void CmdFGLForPCL_Click(object sender, EventArgs e)
+        {
+            choice_index = 13;      // Send opening index number to Choice form
+            FrmChoice c = new FrmChoice(this);
+            c.Show();
+        }
+
+        //------------------------------------------------------------------
+        // Enable Ethernet port mode
+        //------------------------------------------------------------------
+        private void CmdEthMode_Click(object sender, EventArgs e)
+        {
+            choice_index = 16;      // Send opening index number to Choice form
+            FrmChoice c = new FrmChoice(this);
+            c.Show();
+        }
+
+        //------------------------------------------------------------------
+        // Enable bi-directional parallel
+        //------------------------------------------------------------------
+        private void CmdBiDirParallel_Click(object sender, EventArgs e)
+        {
+            choice_index = 17;      // Send opening index number to Choice form
+            FrmChoice c = new FrmChoice(this);
+            c.Show();
+        }
+
+        //------------------------------------------------------------------
+        // Choose the path type, then its value
+        //------------------------------------------------------------------
+        private void CmdPathType_Click(object sender, EventArgs e)
+        {
+            choice_index = 52;      // Send opening path type number to Choice form
+            FrmChoice c = new FrmChoice(this);
+            c.Show();
+        }
+
+        //------------------------------------------------------------------
         // FGL Test Ticket
         //------------------------------------------------------------------
         private void CmdFGLTT_Click(object sender, EventArgs e)
         {
-            PrintTicket(null, false);
+            standard_old(1);
         }
         
         //------------------------------------------------------------------
@@ -1199,7 +1249,7 @@ namespace TicketPrinter
         //------------------------------------------------------------------
         public void say(string fn)
         {
-            PlaySound(fn, IntPtr.Zero, PlaySoundFlags.SND_SYNC);
+            if (speaking) PlaySound(fn, IntPtr.Zero, PlaySoundFlags.SND_SYNC);
         }
 
         #endregion

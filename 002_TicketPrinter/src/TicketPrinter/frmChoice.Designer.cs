@@ -17,6 +17,7 @@ namespace TicketPrinter
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(FrmChoice));
             this.CmdOk2 = new System.Windows.Forms.Button();
+            this.CmdCancel2 = new System.Windows.Forms.Button();
             this.option10 = new System.Windows.Forms.RadioButton();
             this.option9 = new System.Windows.Forms.RadioButton();
             this.option8 = new System.Windows.Forms.RadioButton();
@@ -40,6 +41,18 @@ namespace TicketPrinter
             this.CmdOk2.Text = "OK";
             this.CmdOk2.UseVisualStyleBackColor = false;
             this.CmdOk2.Click += new System.EventHandler(this.CmdOk2_Click);
+            // 
+            // CmdCancel2
+            // 
+            this.CmdCancel2.BackColor = System.Drawing.SystemColors.ControlDark;
+            this.CmdCancel2.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.CmdCancel2.Location = new System.Drawing.Point(202, 203);
+            this.CmdCancel2.Name = "CmdCancel2";
+            this.CmdCancel2.Size = new System.Drawing.Size(75, 23);
+            this.CmdCancel2.TabIndex = 23;
+            this.CmdCancel2.Text = "Cancel";
+            this.CmdCancel2.UseVisualStyleBackColor = false;
+            this.CmdCancel2.Click += new System.EventHandler(this.CmdCancel2_Click);
             // 
             // option10
             // 
@@ -157,6 +170,7 @@ namespace TicketPrinter
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.BackColor = System.Drawing.Color.SteelBlue;
             this.ClientSize = new System.Drawing.Size(334, 236);
+            this.Controls.Add(this.CmdCancel2);
             this.Controls.Add(this.CmdOk2);
             this.Controls.Add(this.option10);
             this.Controls.Add(this.option9);
@@ -180,6 +194,7 @@ namespace TicketPrinter
         }
 
         private System.Windows.Forms.Button CmdOk2;
+        private System.Windows.Forms.Button CmdCancel2;
         private System.Windows.Forms.RadioButton option10;
         private System.Windows.Forms.RadioButton option9;
         private System.Windows.Forms.RadioButton option8;
