@@ -11,5 +11,7 @@ dotnet build TicketPrinter.slnx
 source stubs/standins.sh
 TESTDIR="$PWD/tests/TicketPrinter.Tests/bin/Debug/net48"
 standins_start "$TESTDIR"
+sqlserver_start 14330 "$(mktemp -d)/albedex.db"
+export ALBEDEX_SQL="Server=127.0.0.1,14330;User Id=sa;Password=any;Encrypt=false"
 trap standins_stop EXIT
 xvfb-run -a dotnet test TicketPrinter.slnx --no-build

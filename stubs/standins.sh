@@ -35,6 +35,14 @@ standins_start() {
   export LD_PRELOAD="$STUBS/out/ioctl_shim.so $STUBS/out/winapi.so"
 }
 
+# The SQL Server stand-in (stubs/SqlServer) on 127.0.0.1,PORT with a new SQLite file DB.
+sqlserver_start() {
+  local port="$1" db="$2"
+  rm -f "$db" "$db-wal" "$db-shm"
+  dotnet "$STUBS/SqlServer/bin/Debug/net10.0/SqlServer.dll" "$port" "$db" & STANDIN_PIDS+=($!)
+  for i in $(seq 100); do (echo > /dev/tcp/127.0.0.1/"$port") 2>/dev/null && break; sleep 0.1; done
+}
+
 standins_stop() {
   [ ${#STANDIN_PIDS[@]} -gt 0 ] && kill "${STANDIN_PIDS[@]}" 2>/dev/null
   STANDIN_PIDS=()

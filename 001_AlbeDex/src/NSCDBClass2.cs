@@ -1326,11 +1326,12 @@ namespace AlbeDex
                 while (initialBuffer.Length != 0)
                 {
                     AppendData.Value = initialBuffer;
+                    AppendData.Size = initialBuffer.Length;
                     AppendToField.ExecuteNonQuery();
-                    // Advances by a full block each pass. For example, 300 bytes are written at
+                    // Advances by the block written. For example, 300 bytes are written at
                     // offsets 0, 128 and 256.
-                    offset += blockSize;
-                    retVal += blockSize;
+                    offset += initialBuffer.Length;
+                    retVal += initialBuffer.Length;
                     Offset.Value = offset;
                     initialBuffer = br.ReadBytes(blockSize);
                 }
