@@ -29,6 +29,25 @@ namespace TicketPrinter.Tests
             return (T)t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
         }
 
+        /// <summary>Where the stand-in printer's output file ends now.</summary>
+        public static long PrinterMark()
+        {
+            return new System.IO.FileInfo(Environment.GetEnvironmentVariable("TP_PRINTER_OUT")).Length;
+        }
+
+        /// <summary>What the stand-in printer received since the mark.</summary>
+        public static string PrintedSince(long mark)
+        {
+            System.Threading.Thread.Sleep(400);
+            using (var f = System.IO.File.Open(Environment.GetEnvironmentVariable("TP_PRINTER_OUT"), System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite))
+            {
+                f.Position = mark;
+                byte[] b = new byte[f.Length - mark];
+                f.Read(b, 0, b.Length);
+                return System.Text.Encoding.GetEncoding(28591).GetString(b);
+            }
+        }
+
         public static object Call(object o, string name, params object[] args)
         {
             return o.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(o, args);

@@ -17,7 +17,7 @@ namespace TicketPrinter.Tests
     {
         readonly FrmMain main = new FrmMain();
         PrinterSettings ps { get { return main.Printer; } }
-        readonly long mark = Printed.Length;
+        readonly long mark = PrinterMark();
 
         public PrinterPathTests()
         {
@@ -32,19 +32,7 @@ namespace TicketPrinter.Tests
             main.Dispose();
         }
 
-        static FileInfo Printed { get { FileInfo f = new FileInfo(Environment.GetEnvironmentVariable("TP_PRINTER_OUT")); f.Refresh(); return f; } }
-
-        string Received()
-        {
-            Thread.Sleep(400);
-            using (FileStream f = File.Open(Printed.FullName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
-            {
-                f.Position = mark;
-                byte[] b = new byte[f.Length - mark];
-                f.Read(b, 0, b.Length);
-                return Encoding.GetEncoding(28591).GetString(b);
-            }
-        }
+        string Received() { return PrintedSince(mark); }
 
         string Messages { get { return string.Join("\n", Get<ListBox>(ps, "lstResult").Items.Cast<object>()); } }
 

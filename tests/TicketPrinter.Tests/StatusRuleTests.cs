@@ -70,11 +70,9 @@ namespace TicketPrinter.Tests
         {
             ps.Current_Port = "PAR";
             ps.Current_Port_Name = "LPT3";
-            long start = new FileInfo(Environment.GetEnvironmentVariable("TP_PRINTER_OUT")).Length;
+            long mark = PrinterMark();
             send();
-            System.Threading.Thread.Sleep(300);
-            byte[] all = File.ReadAllBytes(Environment.GetEnvironmentVariable("TP_PRINTER_OUT"));
-            return all.Skip((int)start).ToArray();
+            return Encoding.GetEncoding(28591).GetBytes(PrintedSince(mark));
         }
     }
 }

@@ -43,19 +43,9 @@ namespace TicketPrinter.Tests
             return main;
         }
 
-        void Mark() { mark = new FileInfo(Environment.GetEnvironmentVariable("TP_PRINTER_OUT")).Length; }
+        void Mark() { mark = PrinterMark(); }
 
-        string Received()
-        {
-            Thread.Sleep(400);
-            using (FileStream f = File.Open(Environment.GetEnvironmentVariable("TP_PRINTER_OUT"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
-            {
-                f.Position = mark;
-                byte[] b = new byte[f.Length - mark];
-                f.Read(b, 0, b.Length);
-                return Encoding.GetEncoding(28591).GetString(b);
-            }
-        }
+        string Received() { return PrintedSince(mark); }
 
         static void OpenFile(FrmMain main, string path, string record, string serial)
         {
