@@ -53,8 +53,6 @@ namespace Serial_Port
             try
             {
                 sp = new SerialPort(port, rate, par, bits, StopBits.One);
-                sp.ReadTimeout = PrinterSettings.read_timeout;
-                sp.WriteTimeout = PrinterSettings.write_timeout;
                 sp.DtrEnable = true;
                 sp.RtsEnable = true;
                 sp.Open();

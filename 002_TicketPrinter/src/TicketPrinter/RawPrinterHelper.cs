@@ -38,6 +38,7 @@ namespace TicketPrinter
         static extern bool GetPrinter(IntPtr hPrinter, int dwLevel, byte[] pPrinter, int cbBuf, out int pcbNeeded);
 
         const int PRINTER_STATUS_OFFLINE = 0x80;
+        const int ReadPoll = 200;
         static readonly Encoding Bytes = Encoding.GetEncoding(28591);
 
         public static IntPtr Write_Printer_Handle = IntPtr.Zero;
@@ -148,7 +149,7 @@ namespace TicketPrinter
                     string s = Read_Printer();
                     if (s != "" && form != null) form.Establish_Status_new(s);
                 }
-                Thread.Sleep(PrinterSettings.read_timeout);
+                Thread.Sleep(ReadPoll);
             }
         }
 
