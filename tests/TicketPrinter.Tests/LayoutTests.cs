@@ -1,4 +1,5 @@
 using System.Drawing;
+using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using Garbevo;
@@ -23,6 +24,8 @@ namespace TicketPrinter.Tests
             Assert.Contains("Grand Concert", s);
             Assert.Contains("Orchestra", s);
             Assert.Matches(new Regex("<F(6|12)><HW\\d+,\\d+>Acme Tickets"), s);
+            // Every text lies along the 5.5 in ticket: lines advance by their height, not their length.
+            Assert.All(Regex.Matches(s, "<RC-?\\d+,(\\d+)><F").Cast<Match>(), m => Assert.InRange(int.Parse(m.Groups[1].Value), 0, 5.5 * 300));
         }
 
         [Theory]

@@ -343,15 +343,15 @@ namespace TicketPrinter
       int vMax = (4 * (settings.dpi + LinesSpace));
 
       sb.Append(clFGLFonts.PrintStr(t.CompanyName, v, 10, hw, clFGLFonts.Prop[TPFGLFont.Large].bh, TPFGLFont.Large, Allignment.Center, AllignmentVertical.Center, Rotation.Left, out dY, out dX, 1, true));
-      v += dX;
+      v += dY;
 
       sb.Append(clFGLFonts.PrintStr(t.Website, v, h, hw, clFGLFonts.Prop[TPFGLFont.Large].bh, TPFGLFont.Large, Allignment.Center, AllignmentVertical.Center, Rotation.Left, out dY, out dX));
-      v += dX + 5;
+      v += dY + 5;
 
       if (t.SerialNumber != 0)
       {
         sb.Append(clFGLFonts.PrintStr("NO. " + t.SerialNumber, v, h, hw, clFGLFonts.Prop[TPFGLFont.Default].bh, TPFGLFont.Default, Allignment.Left, AllignmentVertical.Bottom, Rotation.Left, out dY, out dX));
-        v += dX;
+        v += dY;
       }
 
       TPFGLFont tFont = TPFGLFont.Orator;
@@ -359,31 +359,31 @@ namespace TicketPrinter
       {
         sb.Append(clFGLFonts.PrintStr(t.Title, v, h, hw, clFGLFonts.Prop[tFont].bh, tFont, Allignment.Center,
                                       AllignmentVertical.Center, Rotation.Left, out dY, out dX, 1, out tFont));
-        v += dX;
+        v += dY;
       }
 
       if (!String.IsNullOrEmpty(t.Title2))
       {
         sb.Append(clFGLFonts.PrintStr(t.Title2, v, h, hw, clFGLFonts.Prop[tFont].bh, tFont, Allignment.Center,
                                       AllignmentVertical.Center, Rotation.Left, out dY, out dX));
-        v += dX;
+        v += dY;
       }
 
       v += 20;
       int hDate = v;
       int hh = (int)(210);
       sb.Append(clFGLFonts.PrintStr(t.dayOfWeek + ", " + t.Month, v, h, hh, (int)(clFGLFonts.Prop[TPFGLFont.Large].bh), TPFGLFont.Large, Allignment.Left, AllignmentVertical.Center, Rotation.Left, out dY, out dX, 1, true));
-      v += dX;
+      v += dY;
       int vDate = v;
       v += 5;
       sb.Append(clFGLFonts.PrintStr(t.Day, v, h, hh, (int)(clFGLFonts.Prop[TPFGLFont.Orator].bh), TPFGLFont.Orator, Allignment.Left, AllignmentVertical.Center, Rotation.Left, out dY, out dX));
-      v += dX;
+      v += dY;
       sb.Append(clFGLFonts.PrintStr(t.Year, v, h, hh, (int)(clFGLFonts.Prop[TPFGLFont.Default].bh), TPFGLFont.Default, Allignment.Left, AllignmentVertical.Center, Rotation.Left, out dY, out dX));
-      v += dX + 5;
+      v += dY + 5;
 
       sb.Append(clFGLFonts.printBox(vDate, h, v - vDate, hh, 1));
       sb.Append(clFGLFonts.PrintStr(t.Time, v, h, hh, (int)(clFGLFonts.Prop[TPFGLFont.Large].bh), TPFGLFont.Large, Allignment.Left, AllignmentVertical.Center, Rotation.Left, out dY, out dX, 1, true));
-      v += dX;
+      v += dY;
 
       // Height of the date block; the location lines are fitted into it.
       int hLocation = v - hDate;
@@ -450,13 +450,13 @@ namespace TicketPrinter
       v = hDate + hLocation + 10;
       
       sb.Append(clFGLFonts.PrintStr(t.Notes, v, 10, hw, clFGLFonts.Prop[TPFGLFont.Default].bh, TPFGLFont.Default, Allignment.Center, AllignmentVertical.Center, Rotation.Left, out dY, out dX));
-      v += dX;
+      v += dY;
 
       sb.Append(clFGLFonts.PrintStr(t.Venue, v, 10, hw, clFGLFonts.Prop[TPFGLFont.Default].bh, TPFGLFont.Default, Allignment.Center, AllignmentVertical.Center, Rotation.Left, out dY, out dX));
-      v += dX;
+      v += dY;
 
       sb.Append(clFGLFonts.PrintStr(t.Address, v, 10, hw, clFGLFonts.Prop[TPFGLFont.Default].bh, TPFGLFont.Default, Allignment.Center, AllignmentVertical.Center, Rotation.Left, out dY, out dX));
-      v += dX;
+      v += dY;
 
       if (t.Barcode > 0)
         sb.AppendFormat("<RC{0},{1}><X{3}><BI><OL9>^{2}^", 20, v += vm, t.Barcode, 4);
@@ -587,9 +587,9 @@ namespace TicketPrinter
       if ((rotation) == Rotation.Left)
         vv += freeSpaceV;
 
-      // Centred text reports only its own extent. Top or Bottom reports the whole maxH, so a
-      // caller advancing by it moves a full slot.
-      deltaY = (vAlign == AllignmentVertical.Center ? freeSpaceV : maxH);
+      // Centred text reports only its own extent. Top or Bottom reports the whole span in that
+      // direction (maxH, or maxL for rotated text), so a caller advancing by it moves a full slot.
+      deltaY = (vAlign == AllignmentVertical.Center ? freeSpaceV : maxHVertical);
 
       int freeSpaceH = (!horizontal ? HW * w : hw2 * h);
       int maxHHorizontal = !horizontal ? maxL : maxH;
@@ -603,8 +603,8 @@ namespace TicketPrinter
       }
 
       // The same rule applies across: centred text gives its used extent, while Left or Right
-      // gives the full maxL.
-      deltaX = (hAlign == Allignment.Center ? freeSpaceH : maxL);
+      // gives the full span (maxL, or maxH for rotated text).
+      deltaX = (hAlign == Allignment.Center ? freeSpaceH : maxHHorizontal);
       usedFont = font;
 
       // Unrotated text and its inverse box are moved back by deltaY, after deltaY has been
