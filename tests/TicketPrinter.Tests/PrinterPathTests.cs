@@ -149,6 +149,11 @@ namespace TicketPrinter.Tests
             Assert.Equal("<p>\f\u001bc" + File.ReadAllText("pcl_id.prn", Encoding.GetEncoding(28591)), Received());
             Click("CmdRead");
             Assert.Contains("Ticket ACK", Messages);
+            Get<RadioButton>(ps, "OptYes").Checked = true;
+            Get<ListBox>(ps, "lstResult").Items.Clear();
+            Click("CmdFGLFF");
+            Get<RadioButton>(ps, "OptNo").Checked = true;
+            Assert.Contains("Ticket ACK", Messages);
 
             Click("CmdFGLTT");
             Assert.Contains("GHOSTWRITER", Received());
