@@ -63,7 +63,7 @@ namespace ParallelPort
             return Bytes.GetString(buffer, 0, read);
         }
 
-        public static void close_lpt(string port)
+        static void close_lpt(string port)
         {
             IntPtr h;
             if (!ports.TryGetValue(port, out h)) return;
