@@ -126,6 +126,9 @@ namespace TicketPrinter.Tests
                 Assert.Contains("Web Show", sent);
                 Assert.Contains("Balcony", sent);
                 Assert.EndsWith("<p>", sent);
+                // A web ticket has no serial number: its stub's lines, from column 1267 on, still end before the stub's barcode at 1684.
+                Assert.All(Regex.Matches(sent, "<RC-?\\d+,(\\d+)><F").Cast<Match>().Select(m => int.Parse(m.Groups[1].Value)).Where(c => c >= 1267),
+                           c => Assert.InRange(c, 1267, 1684));
 
                 Mark();
                 answer = Request(Query(false));

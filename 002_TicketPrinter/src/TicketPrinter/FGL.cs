@@ -235,9 +235,9 @@ namespace TicketPrinter
         {
           sb.Append(clFGLFonts.PrintStr("NO." + t.SerialNumber, v, h, hw - 20,
                                         clFGLFonts.Prop[TPFGLFont.Small].bh, TPFGLFont.Small, Allignment.Left, AllignmentVertical.Bottom, Rotation.Left, out dY, out dX));
+          v += dY;
         }
 
-        v += dY;
         // A single title line gets Large. With Title2 present, both lines use Default so they fit
         // the stub.
         TPFGLFont f2 = (string.IsNullOrWhiteSpace(t.Title2)? TPFGLFont.Large : TPFGLFont.Default);
