@@ -56,10 +56,8 @@ namespace AlbeDexExample
             if (!NSCCommon.DBObjectExists(cs, "Person"))
             {
                 Console.WriteLine("CreateTable: " + new Person().CreateTable());
-                // CreateTable makes a column of every field, the base class's own among them:
-                // the table is then fitted to the record, as its message asks.
-                foreach (string column in new[] { "Connection", "Transaction", "ErrorHandler", "MessageHandler" })
-                    NSCCommon.RunSqlNonQuery(cs, "alter table Person drop column [" + column + "]");
+                // CreateTable makes a column of every field of the record: the table is then
+                // fitted to the record, as its message asks.
                 NSCCommon.RunSqlNonQuery(cs, "alter table Person add serializedProps ntext");
                 NSCCommon.RunSqlNonQuery(cs, "alter table Person add photo image");
                 Person.Init(cs);

@@ -174,7 +174,7 @@ namespace AlbeDex
             {
                 ShowError("Error running command '" + Sql + "' on connection string; '" + HidePassword(ConnString) + "'\r\n" + x.ToString(), "RunSqlScalar");
             }
-            CloseSQLConnection(ref retconn);
+            finally { CloseSQLConnection(ref retconn); }
             WatchLog.StopStopwatch(sw, newSqlCommand);
             return retValue;
         }
@@ -195,7 +195,7 @@ namespace AlbeDex
             {
                 ShowError("Error running command '" + Sql + "' on connection string; '" + HidePassword(ConnString) + "'\r\n" + x.ToString(), "RunSqlScalar");
             }
-            CloseSQLConnection(ref retconn);
+            finally { CloseSQLConnection(ref retconn); }
             WatchLog.StopStopwatch(sw, newSqlCommand);
             return retValue;
         }
@@ -269,7 +269,7 @@ namespace AlbeDex
                 exception = x;
                 retValue = -10;
             }
-            CloseSQLConnection(ref retconn);
+            finally { CloseSQLConnection(ref retconn); }
             WatchLog.StopStopwatch(sw, newSqlCommand);
             return retValue;
         }
@@ -331,8 +331,8 @@ namespace AlbeDex
                 ShowError("Error running command '" + Sql + "' on connection string; '" + HidePassword(ConnString) + "'\r\n" + x.ToString(), "RunSqlQuery");
                 retDataSet = null;
             }
+            finally { CloseSQLConnection(ref retconn); }
             sda.Dispose();
-            CloseSQLConnection(ref retconn);
             WatchLog.StopStopwatch(sw, newSqlCommand);
             return retDataSet;
         }
@@ -387,8 +387,8 @@ namespace AlbeDex
                 ShowError("Error running command '" + SprocName + "' on connection string; '" + HidePassword(ConnString) + "'\r\n" + x.ToString(), "RunSqlQuery");
                 retDataSet = null;
             }
+            finally { CloseSQLConnection(ref retconn); }
             sda.Dispose();
-            CloseSQLConnection(ref retconn);
             WatchLog.StopStopwatch(sw, newSqlCommand);
             return retDataSet;
         }
@@ -530,26 +530,29 @@ namespace AlbeDex
                 }
                 if (File.Exists(fileName))
                 {
-                    System.IO.StreamReader reader = new System.IO.StreamReader(fileName);
-                    int y;
-                    reader.ReadLine();
-                    y = int.Parse(reader.ReadLine());
-                    if (y < -20 || y > Screen.PrimaryScreen.WorkingArea.Height) return;
-                    form.StartPosition = FormStartPosition.Manual;
-                    form.Top = y;
-                    y = int.Parse(reader.ReadLine());
-                    if (y < -20 || y > Screen.PrimaryScreen.WorkingArea.Width) return;
-                    form.Left = y;
-                    if (form.FormBorderStyle == FormBorderStyle.Sizable || form.FormBorderStyle == FormBorderStyle.SizableToolWindow)
+                    // using closes the file on the early returns and on a line that fails to parse.
+                    using (System.IO.StreamReader reader = new System.IO.StreamReader(fileName))
                     {
+                        int y;
+                        reader.ReadLine();
                         y = int.Parse(reader.ReadLine());
-                        if (y < 0) return;
-                        form.Height = y;
+                        if (y < -20 || y > Screen.PrimaryScreen.WorkingArea.Height) return;
+                        form.StartPosition = FormStartPosition.Manual;
+                        form.Top = y;
                         y = int.Parse(reader.ReadLine());
-                        if (y < 0) return;
-                        form.Width = y;
+                        if (y < -20 || y > Screen.PrimaryScreen.WorkingArea.Width) return;
+                        form.Left = y;
+                        if (form.FormBorderStyle == FormBorderStyle.Sizable || form.FormBorderStyle == FormBorderStyle.SizableToolWindow)
+                        {
+                            y = int.Parse(reader.ReadLine());
+                            if (y < 0) return;
+                            form.Height = y;
+                            y = int.Parse(reader.ReadLine());
+                            if (y < 0) return;
+                            form.Width = y;
+                        }
+                        reader.Close();
                     }
-                    reader.Close();
                 }
                 succeeded = true;
             }
@@ -701,7 +704,7 @@ namespace AlbeDex
             {
                 ShowError("Error running command '" + Sql + "' on connection string; '" + HidePassword(ConnString) + "'\r\n" + x.ToString(), "RunOleDbScalar");
             }
-            CloseOleDbConnection(ref retconn);
+            finally { CloseOleDbConnection(ref retconn); }
             return retValue;
         }
         public static int RunOleDbNonQuery(string ConnString, string Sql)
@@ -720,7 +723,7 @@ namespace AlbeDex
                 ShowError("Error running command '" + Sql + "' on connection string; '" + HidePassword(ConnString) + "'\r\n" + x.ToString(), "RunOleDbNonQuery");
                 retValue = -10;
             }
-            CloseOleDbConnection(ref retconn);
+            finally { CloseOleDbConnection(ref retconn); }
             return retValue;
         }
 
@@ -748,8 +751,9 @@ namespace AlbeDex
             OleDbConnection retconn = OpenOleDbConnection(ConnString);
             if (retconn == null)
                 return null;
-            System.Data.DataSet retDataSet = RunOleDbQuery(retconn, Sql);
-            CloseOleDbConnection(ref retconn);
+            System.Data.DataSet retDataSet;
+            try { retDataSet = RunOleDbQuery(retconn, Sql); }
+            finally { CloseOleDbConnection(ref retconn); }
             return retDataSet;
         }
 
@@ -775,6 +779,7 @@ namespace AlbeDex
             {
                 err = x.ToString();
             }
+            finally { cmd.Dispose(); }
             return false;
         }
     } // class_end

@@ -288,10 +288,10 @@ namespace AlbeDex
                     Object o = dr.GetValue(j);
                     if (o == DBNull.Value)
                     {
-                        // DBNull becomes "" for string members and a boxed int 0 for all others,
-                        // so a non-string member must accept an int.
+                        // DBNull becomes "" for string members and the type's default for all
+                        // others: 0, false, DateTime.MinValue, or null for a reference type.
                         if (mf[i].FieldType.Name == "String") o = "";
-                        else o = 0;
+                        else o = mf[i].FieldType.IsValueType ? Activator.CreateInstance(mf[i].FieldType) : null;
                     }
                     // A decimal member is parsed from the value's text form, so a database value
                     // of another numeric type still fits.
@@ -463,7 +463,8 @@ namespace AlbeDex
             SqlCommand stringComm = null;
             string query = " Create Table " + TableName + " ( ";
             Type ct = GetType();
-            FieldInfo[] mf = ct.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            // The base class's own fields (connection, transaction, handlers) are not record columns.
+            FieldInfo[] mf = ct.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(f => f.DeclaringType != typeof(NSCDBClass2)).ToArray();
             string typeName = "";
             for (int i = 0; i < mf.Length; i++)
             {
@@ -546,8 +547,9 @@ namespace AlbeDex
             // one connection can have only one open reader.
             if (conn != null)//A mulri load can be in progress
             {
-                // With leaveConnectionOpen set, the earlier connection is kept and reused below.
-                if (!leaveConnectionOpen) NSCCommon.CloseSQLConnection(ref conn);
+                // With leaveConnectionOpen set, or when it is the caller's transaction connection,
+                // the earlier connection is kept and reused below.
+                if (!leaveConnectionOpen && conn != Connection) NSCCommon.CloseSQLConnection(ref conn);
                 try
                 {
                     dr.Close();
@@ -597,9 +599,10 @@ namespace AlbeDex
                 "CommonLoad1: Error loading from " + TableName, "", NSCDBAction.Load, ex);
 
             }
-            // The connection is closed only when no rows remain to be read, the caller did not ask
-            // to keep it open, and it does not belong to a caller's transaction.
-            if (!multi && !leaveConnectionOpen && Connection == null) NSCCommon.CloseSQLConnection(ref conn);
+            // The connection is closed only when no rows remain to be read (a single load, or a
+            // multi load that found none or failed), the caller did not ask to keep it open, and
+            // it does not belong to a caller's transaction.
+            if ((!multi || !retVal) && !leaveConnectionOpen && Connection == null) NSCCommon.CloseSQLConnection(ref conn);
             WatchLog.StopStopwatch(sw, stringComm);
             if (retVal)
                 if (OnLoaded != null)
@@ -634,6 +637,7 @@ namespace AlbeDex
             }
             catch (Exception ex)
             {
+                NSCCommon.CloseSQLConnection(ref conn);
                 HandleError(ex.Message, ex.ToString() + stringComm.CommandText + commandParameters(stringComm.Parameters),
                 "GetDataReader: Error loading from " + TableName, "", NSCDBAction.Load, ex);
             }
@@ -659,9 +663,9 @@ namespace AlbeDex
                     // compared.
                     if (internals[this.GetType()].dbnonblobfields.Contains(mf[i].Name.ToLower()) || mf[i].GetCustomAttributes(typeof(NSSerializedField), true).Length > 0 )
                     {
-                        // Equals is called on this object's value, so a null there ends in the
-                        // catch block and yields "".
-                        if (!mf[i].GetValue(this).Equals(mf[i].GetValue(oldObject)))
+                        // object.Equals compares the two values, so a null on either side is a
+                        // difference and not an error.
+                        if (!object.Equals(mf[i].GetValue(this), mf[i].GetValue(oldObject)))
                             ret.AppendFormat("{0}: \"{1}\"  =>  \"{2}\"\r\n", mf[i].Name, mf[i].GetValue(oldObject), mf[i].GetValue(this));
                     }
                 }
@@ -676,7 +680,6 @@ namespace AlbeDex
 
         public bool IsEqualTo<T>(T oldObject) where T : NSCDBClass2
         {
-            // A null result from DifferrentFields (after an error) throws here.
             return ! DifferrentFields(oldObject).Any();
         }
 
@@ -696,7 +699,7 @@ namespace AlbeDex
                 {
                     if (internals[this.GetType()].dbnonblobfields.Contains(mf[i].Name.ToLower()) || mf[i].GetCustomAttributes(typeof(NSSerializedField), true).Length > 0)
                     {
-                        if (!mf[i].GetValue(this).Equals(mf[i].GetValue(oldObject)))
+                        if (!object.Equals(mf[i].GetValue(this), mf[i].GetValue(oldObject)))
                             ret.Add(mf[i]);
                     }
                 }
@@ -762,7 +765,8 @@ namespace AlbeDex
             using (SqlDataReader dr = temp.GetDataReader(SqlConditionOrQuery.ToLower().Trim().StartsWith("select ") ? SqlConditionOrQuery :
                 "select {0} from {1}  with (nolock) " + SqlConditionOrQuery, sqlParams, includeBlobFields)) 
             {
-                while (dr.Read())
+                // GetDataReader gives null after it reports an error; the list is then empty.
+                while (dr != null && dr.Read())
                 {
                     // A new instance per row, because Fill overwrites every mapped field.
                     temp = (T)Activator.CreateInstance(typeof(T));
@@ -923,6 +927,9 @@ namespace AlbeDex
             }
             catch (Exception ex)
             {
+                // The reader is closed so that a transaction's shared connection stays usable.
+                dr?.Close();
+                dr = null;
                 HandleError(ex.Message, ex.ToString() + stringComm.CommandText + commandParameters(stringComm.Parameters),
                     "CommonLoad4: Error loading from " + TableName, "", NSCDBAction.Load, ex);
             }
@@ -1040,6 +1047,9 @@ namespace AlbeDex
                 {
                     HandleError(ex.Message, ex.ToString() + "\r\n SQL:" + stringComm.CommandText + commandParameters(stringComm.Parameters), 
                         "CommonSave: Error saving to " + TableName, stringComm.CommandText, NSCDBAction.Save, ex);
+                    // Not knowing whether the row exists, neither an insert nor an update is safe.
+                    if (!oldConn) NSCCommon.CloseSQLConnection(ref conn);
+                    return false;
                 }
                 WatchLog.StopStopwatch(sw, stringComm);
             }
@@ -1146,10 +1156,12 @@ namespace AlbeDex
                     char[] d = { ',' };
                     // Blob columns are listed separately; their data is written after the insert
                     // through SaveToBlob, so here they only get a placeholder.
-                    string[] tokens = internals[this.GetType()].blobFields.Split(d);//set value after insert only
-                    bool isSkip = false;
+                    // The list is joined with ", ", so each name is trimmed before it is compared.
+                    string[] tokens = internals[this.GetType()].blobFields.Split(d).Select(x => x.Trim()).ToArray();//set value after insert only
                     for (int j = 0; j < tokens.Length; j++)
                     {
+                        // Only a column mapped to a member is skipped; the member's value is already in the insert.
+                        bool isSkip = false;
                         for (int i = 0; i < mf.Length; i++)
                             if (mf[i].Name.ToLower() == tokens[j].ToLower())
                                 isSkip = true;

@@ -48,6 +48,19 @@ namespace AlbeDex.Tests
         public override void MakeEmpty() { id = 0; text = ""; }
     }
 
+    /// <summary>A record whose long column notes is a member, before the serialized column.</summary>
+    [NSSerializedField]
+    public class Doc : NSCDBClass2
+    {
+        public int id;
+        public string notes;
+        [NSSerializedField] public string tag;
+
+        public static void Init() { Initialize(typeof(Doc), Sql.ConnectionString, "Docs", "id"); }
+
+        public override void MakeEmpty() { id = 0; notes = ""; tag = ""; }
+    }
+
     /// <summary>The SQL Server stand-in that test.sh starts.</summary>
     static class Sql
     {
@@ -114,6 +127,26 @@ namespace AlbeDex.Tests
             Assert.Null(NSCCommon.RunSqlQuery(cs, "select * from NoSuchTable"));
             Assert.Equal(2, NSCCommon.Errors.Count);
             Assert.Contains("NoSuchTable", NSCCommon.Errors[0]);
+        }
+
+        [Fact]
+        public void ACommandThatThrowsInAWebAppStillReleasesItsConnection()
+        {
+            string onePooled = cs + ";Max Pool Size=1;Connect Timeout=3";
+            NSCCommon.IsWebApp = true;
+            NSCCommon.DontShowErrors = false;
+            NSCCommon.OpenConnectionDefaultRetryTimes = 0;
+            try
+            {
+                Assert.Throws<Exception>(() => NSCCommon.RunSqlScalar(onePooled, "select x from NoSuchTable"));
+                Assert.Equal(1, Convert.ToInt32(NSCCommon.RunSqlScalar(onePooled, "select 1")));
+            }
+            finally
+            {
+                NSCCommon.IsWebApp = false;
+                NSCCommon.DontShowErrors = true;
+                NSCCommon.OpenConnectionDefaultRetryTimes = 3;
+            }
         }
 
         [Fact]
@@ -249,6 +282,36 @@ namespace AlbeDex.Tests
         }
 
         [Fact]
+        public void NullColumnsLoadAsTheMembersDefaults()
+        {
+            NSCCommon.RunSqlNonQuery(Sql.ConnectionString, "insert into Items (title) values ('Bare')");
+            Item bare = new Item();
+            Assert.True(bare.Load(" where title = 'Bare'", null));
+            Assert.Equal(new object[] { 0, default(DateTime), false, 0m }, new object[] { bare.qty, bare.made, bare.sold, bare.price });
+            Assert.Empty(NSCCommon.Errors);
+        }
+
+        [Fact]
+        public void FailedQueryGivesAnEmptyListAndAnError()
+        {
+            Assert.Empty(NSCDBClass2.LoadMultiple<Item>(" where nosuchcolumn = 1", null));
+            Assert.Single(NSCCommon.Errors);
+        }
+
+        [Fact]
+        public void InsertKeepsSerializedFieldsAfterAMappedLongColumn()
+        {
+            NSCCommon.RunSqlNonQuery(Sql.ConnectionString, "Create Table Docs ( [id] [int] IDENTITY , [notes] [ntext], [picture] [image], [serializedProps] [ntext] ) on [primary]");
+            Doc.Init();
+            Doc doc = new Doc { notes = "long text", tag = "draft" };
+            Assert.True(doc.Save());
+            Assert.Equal("long text", doc.LoadText("notes"));
+            Doc loaded = new Doc();
+            Assert.True(loaded.Load(doc.id));
+            Assert.Equal("draft", loaded.tag);
+        }
+
+        [Fact]
         public void BlobIsReadBackAsWritten()
         {
             Item item = NewItem("Photo", 1);
@@ -269,6 +332,7 @@ namespace AlbeDex.Tests
             Assert.True(item.InitTransaction(IsolationLevel.ReadCommitted, null));
             Assert.True(item.Save());
             Assert.True(item.Load(item.id));
+            Assert.True(item.Load(item.id)); // a second load keeps the transaction's connection
             item.Rollback();
             Assert.Equal(rows, Sql.Count("Items"));
         }
