@@ -11,10 +11,11 @@ namespace TicketPrinter.Tests
     static class Helpers
     {
         public static clPrintableTicket Ticket(long barcode = 123456789, string title = "Grand Concert", string section = "Orchestra",
-                                               string row = "A", int seat = 12, string serviceCharge = "1.50", string batchSize = "")
+                                               string row = "A", int seat = 12, string serviceCharge = "1.50", string batchSize = "",
+                                               int sectionType = 0)
         {
             return new clPrintableTicket(100, "\"Acme Tickets\"", "acme.example", "City Hall", "1 Main St", title, "Evening",
-                new DateTime(2026, 5, 1, 20, 0, 0), true, 0, section, row, seat, "25.00", serviceCharge, barcode, "3", "No refunds", batchSize);
+                new DateTime(2026, 5, 1, 20, 0, 0), true, sectionType, section, row, seat, "25.00", serviceCharge, barcode, "3", "No refunds", batchSize);
         }
 
         public static clBoxOfficeSettings Paper(decimal width, int dpi)

@@ -37,6 +37,17 @@ namespace TicketPrinter.Tests
         }
 
         [Fact]
+        public void ReadingBeforeAnyPortFindsNoData()
+        {
+            using (FrmMain main = new FrmMain())
+            {
+                main.Printer.Current_Port = "";
+                main.Printer.Receive();
+                Assert.Equal("No Data Read", Get<TextBox>(main.Printer, "TxtStatus").Text);
+            }
+        }
+
+        [Fact]
         public void LongMessagesSplitOnceAtASpace()
         {
             using (FrmMain main = new FrmMain())
@@ -58,7 +69,7 @@ namespace TicketPrinter.Tests
                 string file = Path.GetTempFileName();
                 File.WriteAllBytes(file, new byte[] { 1, 2, 3 });
                 byte[] sent = Capture(ps, () => ps.download_graphic_file(file, "bmp", 0));
-                Assert.Equal("\u001b<bmp><G3>\u0001\u0002\u0003\u001b\0\0", Encoding.GetEncoding(28591).GetString(sent));
+                Assert.Equal("\u001b<bmp><G3>\u0001\u0002\u0003\u001b", Encoding.GetEncoding(28591).GetString(sent));
                 sent = Capture(ps, () => ps.download_graphic_file(file, "pcx", 1));
                 Assert.Equal("<pcx><G3>\u0001\u0002\u0003<p>", Encoding.GetEncoding(28591).GetString(sent));
                 sent = Capture(ps, () => ps.download_ttf_file(file));

@@ -26,6 +26,9 @@ namespace TicketPrinter.Tests
             clPrintableTicket longRow = Ticket(row: "AAAAA");
             Assert.Equal("Row: AAAAA", longRow.Location3);
             Assert.Equal("Seat: 12", longRow.Location4);
+            clPrintableTicket table = Ticket(sectionType: (int)clPrintableTicket.SectionTypes.table);
+            Assert.Equal("", table.Location3);
+            Assert.Equal("Seat: 12", table.Location4);
         }
 
         [Fact]
@@ -56,6 +59,11 @@ namespace TicketPrinter.Tests
             Assert.Equal(502, p.Get(1).SerialNumber);
             Assert.Equal(500, p.Get(3).SerialNumber);
             Assert.Null(p.Get(4));
+            p.CurrentSerialNumber = 700;
+            Assert.Equal(700, p.CurrentSerialNumber);
+            // A file that fails to open leaves no records of the one before.
+            Assert.False(p.OpenFile(file + ".missing", 1, 500));
+            Assert.Null(p.Get(1));
         }
     }
 

@@ -823,9 +823,9 @@ namespace Garbevo
             // In inverse mode a black band as tall as the measured text is filled first, and the
             // text is drawn in white on top of it.
             if (inverse)
-                g.FillRectangle(new SolidBrush(Color.Black), x, y, width, size.Height);
+                g.FillRectangle(Brushes.Black, x, y, width, size.Height);
 
-            g.DrawString(s, minF, new SolidBrush(inverse ? Color.White : Color.Black), new RectangleF(x, y, width, height), sfCenter);
+            g.DrawString(s, minF, inverse ? Brushes.White : Brushes.Black, new RectangleF(x, y, width, height), sfCenter);
 
             var fSize = minF.Size;
             minF.Dispose();
@@ -835,7 +835,8 @@ namespace Garbevo
         /// <summary>
         /// Adjusts f in 0.5 point steps so that s fits maxSize. If the first measure overflows, the
         /// font shrinks until it fits. Otherwise it grows while both dimensions stay strictly below
-        /// the limit, and while the size is at or below maxFontSize when one is given.
+        /// the limit, and while the size is at or below maxFontSize when one is given. The fonts
+        /// passed over are disposed, the one passed in among them.
         /// </summary>
         private static void FitString(Graphics g, string s, SizeF maxSize, ref Font f, out SizeF size, bool wrap = false, float? maxFontSize = null)
         {
@@ -852,7 +853,9 @@ namespace Garbevo
                 minSize = -minSize;
                 do
                 {
+                    Font larger = f;
                     f = new Font(f.FontFamily, f.Size + minSize, f.Style);
+                    larger.Dispose();
 
                     size = wrap ? g.MeasureString(s, f, (int)maxSize.Width, sfCenterWrap) : g.MeasureString(s, f);
                 } while (size.Width > maxSize.Width || size.Height > maxSize.Height);
@@ -860,15 +863,20 @@ namespace Garbevo
             else
             {
                 var next = size;
+                Font fits = f;
                 while (next.Width < maxSize.Width && next.Height < maxSize.Height && (maxFontSize == null || f.Size <= maxFontSize.Value))
                 {
-                    // size keeps the last measurement that fitted, while f has already moved to
-                    // the next step.
+                    // size and fits keep the last measurement and font that fitted, while f has
+                    // already moved to the next step.
                     size = next;
+                    if (fits != f) fits.Dispose();
+                    fits = f;
                     f = new Font(f.FontFamily, f.Size + minSize, f.Style);
 
                     next = wrap ? g.MeasureString(s, f, (int)maxSize.Width, sfCenterWrap) : g.MeasureString(s, f);
                 }
+                // The step that no longer fits is dropped: the text is drawn with the font that fitted.
+                if (fits != f) { f.Dispose(); f = fits; }
             }
         }
 

@@ -141,7 +141,7 @@ namespace TicketPrinter
 
       // Leftover space is split evenly into gaps. Example: span 200 with three Default lines (bh
       // 33) gives (200 - 99) / 3 = 33.
-      int space = (hTime1 - lines * clFGLFonts.Prop[locationFont].bh) / lines;
+      int space = (hTime1 - lines * clFGLFonts.Prop[locationFont].bh) / Math.Max(1, lines);
 
       // Starting half a gap in keeps equal margins at both ends.
       h = hTime2 - (space / 2);
@@ -407,7 +407,7 @@ namespace TicketPrinter
         locationFont = clFGLFonts.Smaller(locationFont);
       }
 
-      int space = (hLocation - lines * clFGLFonts.Prop[locationFont].bh) / lines;
+      int space = (hLocation - lines * clFGLFonts.Prop[locationFont].bh) / Math.Max(1, lines);
 
       if (!String.IsNullOrEmpty(t.Location1))
       {

@@ -101,9 +101,8 @@ namespace TicketPrinter
                         operatingSystem = "95";
                         break;
                     case 10:		// Desktop version
-                        // Revision is an int, so its string is never "2222A" and 98 is always
-                        // reported here.
-                        if (versionInfo.Revision.ToString() == "2222A")
+                        // Second Edition is build 2222 (4.10.2222A).
+                        if (versionInfo.Build == 2222)
                             operatingSystem = "98SE";
                         else
                             operatingSystem = "98";
@@ -314,6 +313,7 @@ namespace TicketPrinter
                         else
                         {
                             port_shutdown();
+                            Current_Port = "";
                             message = "HID Printer with serial number " + sn + " was not found.";
                             printer_not_found();
                         }

@@ -26,7 +26,7 @@ namespace TicketPrinter
         public static bool speaking = true;
 
         public bool AutoCloseOnSuccess = false;
-        public string incoming;
+        public string incoming = "";
         public char[] incoming_char = new char[100];
 
         public static bool status_found = false;
@@ -288,9 +288,8 @@ namespace TicketPrinter
                 if (i < 0) i = s.IndexOf(" ", maxl - 10);
                 if (i < 0) i = maxl;
                 t1 = s.Substring(0, i);
-                // When no space is found, the split at maxl drops the character at that position
-                // because the second part starts one past the split index.
-                t2 = s.Substring(i + 1);
+                // The second part starts past the space, or at maxl itself when no space is found.
+                t2 = s.Substring(s.IndexOf(" ", i) == i ? i + 1 : i);
                 lstResult.Items.Add(t1);
                 lstResult.Items.Add(t2);
             }
@@ -696,7 +695,7 @@ namespace TicketPrinter
                         s = "Power Up Problem"; break;
                     case 0x1B: s = "Ticket NAK"; break;
                     case 0x1C: s = "Downloading Error"; break;
-                    case 0x1D: s = "Cutter Jam"; break;
+                    case 0x1D: s = "Cutter Jam"; sound = "jam.wav"; recovery = true; break;
                     default: s = ""; break;
                 }
                 if (c1 >= 0x20 && c1 < 0x80)
@@ -1228,7 +1227,7 @@ namespace TicketPrinter
                             if (i < 0) i = text.IndexOf(" ", maxl - 10);
                             if (i < 0) i = maxl;
                             t1 = text.Substring(0, i);
-                            t2 = text.Substring(i + 1);
+                            t2 = text.Substring(text.IndexOf(" ", i) == i ? i + 1 : i);
                             lstResult.Items.Add(t1);
                             lstResult.Items.Add(t2);
                         }
@@ -1524,9 +1523,8 @@ namespace TicketPrinter
 
             he = System.Text.Encoding.ASCII.GetBytes(header);
 
-            // Three extra bytes are reserved for the "<p>" tail; the ESC tail uses only one, so
-            // that packet ends with two zero bytes.
-            lt = ld + le + 3;
+            // Three extra bytes are reserved for the "<p>" tail, one for the ESC tail.
+            lt = ld + le + (total_ticket_count == 0 ? 1 : 3);
             byte[] send_out = new Byte[lt];
 
             for (r = 0; r < le; r++) send_out[r] = he[r];

@@ -222,7 +222,7 @@ namespace TicketPrinter
                     bestFont = clZPLFonts.Smaller(bestFont);
                 }
                 // max vertical padding applied to all gaps
-                int maxVerticalPadding = (int)((lastTimeBox - (itemLocations * clZPLFonts.Prop[bestFont].bh)) / itemLocations);
+                int maxVerticalPadding = (int)((lastTimeBox - (itemLocations * clZPLFonts.Prop[bestFont].bh)) / Math.Max(1, itemLocations));
 
                 // The leftover width is split evenly among the lines. For example, with
                 // lastTimeBox 200, three lines and a font height of 40: (200 - 120) / 3 = 26 dots
@@ -633,7 +633,7 @@ namespace TicketPrinter
             }
             // Leftover height is shared evenly. For example, with a 200 dot block, three lines and
             // a font height of 40: (200 - 120) / 3 = 26 dots.
-            int verticalPadding = (int)((dateBlockHeight - (itemLocations * clZPLFonts.Prop[sectorfont].bh)) / itemLocations);
+            int verticalPadding = (int)((dateBlockHeight - (itemLocations * clZPLFonts.Prop[sectorfont].bh)) / Math.Max(1, itemLocations));
 
             // The first line is also indented by one padding from the top of the block, so the
             // lines sit spread out rather than packed at the top.
@@ -730,8 +730,8 @@ namespace TicketPrinter
             TPZPLFont font;
 
             // The width comes from clHelper's WidthMain rather than the settings. The measured
-            // outputs are discarded and only the text followed by ^XZ is returned.
-            return clZPLFonts.PrintStr("Aligning paper", 20, 20, clHelper.Instance.WidthMain, clZPLFonts.Prop[TPZPLFont.P].bh, TPZPLFont.P, Allignment.Left, AllignmentVertical.Top, Rotation.None, out fromLeft, out fromTop, 1, 1, out font) + "^XZ";
+            // outputs are discarded and only the text between ^XA and ^XZ is returned.
+            return "^XA" + clZPLFonts.PrintStr("Aligning paper", 20, 20, clHelper.Instance.WidthMain, clZPLFonts.Prop[TPZPLFont.P].bh, TPZPLFont.P, Allignment.Left, AllignmentVertical.Top, Rotation.None, out fromLeft, out fromTop, 1, 1, out font) + "^XZ";
 
         }
     }

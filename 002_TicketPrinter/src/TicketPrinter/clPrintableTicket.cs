@@ -123,9 +123,9 @@ namespace TicketPrinter
                 if (assignedSeat && sType != SectionTypes.GA && seat2 != null)
                 {
                     // A short row and seat share one line, so row "A" and seat 12 give "Row:
-                    // A/12"; once row and seat together pass 6 characters the seat moves to its
-                    // own line.
-                    if ((row2 + seat2).Length > 6)
+                    // A/12"; once row and seat together pass 6 characters, or in a table section
+                    // that has no row line, the seat is on its own line.
+                    if ((row2 + seat2).Length > 6 || sType == SectionTypes.table)
                         Location4 = "Seat: " + seat2;
                     else
                         Location3 += "/" + seat2;

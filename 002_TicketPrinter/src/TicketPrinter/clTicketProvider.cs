@@ -17,7 +17,7 @@ namespace TicketPrinter
             get { return StartSerialNumber - CurrentRecord + TotalRecord; } 
             // Setting the current serial moves the stored start, so later records keep counting
             // down from the new value.
-            set { StartSerialNumber = value + CurrentRecord; }
+            set { StartSerialNumber = value + CurrentRecord - TotalRecord; }
         }
 
 		public static clTicketProvider Instance;
@@ -87,6 +87,7 @@ namespace TicketPrinter
 
         public void Reset ()
         {
+            Source = null;
             TotalRecord = 0;
             CurrentRecord = 1;
             StartSerialNumber = 0;

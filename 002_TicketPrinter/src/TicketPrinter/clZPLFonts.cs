@@ -89,9 +89,8 @@ namespace TicketPrinter
             w = (int)(s.Length * Prop[font].bw);
             int capitals = s.Where(c => Char.IsUpper(c)).Count();
             // Widens the estimate by one sixth times the share of capital letters, so an
-            // all-capitals string measures 7/6 of the base width. An empty string divides by zero
-            // here, which for doubles gives NaN.
-            w = (int)(w + capitals * 1.0 / s.Length / 6.0 * w);
+            // all-capitals string measures 7/6 of the base width. An empty string keeps width 0.
+            if (s.Length > 0) w = (int)(w + capitals * 1.0 / s.Length / 6.0 * w);
             h = (int)Prop[font].bh;
 
         }
@@ -120,25 +119,27 @@ namespace TicketPrinter
             int hM = fontWMultiplier;
             int vM = fontHMultiplier;
 
+            // The printed font is multiplied, so its measured size is too.
             MeasureStr(s, font, out l, out h);
-            h /= fontHMultiplier;
-            l /= fontWMultiplier;
+            h *= fontHMultiplier;
+            l *= fontWMultiplier;
 
-            // Shrinking stops at Smallest so Smaller never returns None into MeasureStr.
-            while ((l > maxL || h > maxH) && font != clZPLFonts.Smallest)
+            // Shrinking stops at the last font of the chain so Smaller never returns None into
+            // MeasureStr.
+            while ((l > maxL || h > maxH) && Smaller(font) != TPZPLFont.None)
             {
                 font = Smaller(font);
                 MeasureStr(s, font, out l, out h);
-                h /= fontHMultiplier;
-                l /= fontWMultiplier;
+                h *= fontHMultiplier;
+                l *= fontWMultiplier;
             }
 
             while (l > maxL && s.Length > 0)
             {
                 s = s.Substring(0, s.Length - 1);
                 MeasureStr(s, font, out l, out h);
-                h /= fontHMultiplier;
-                l /= fontWMultiplier;
+                h *= fontHMultiplier;
+                l *= fontWMultiplier;
 
             }
 
@@ -173,7 +174,8 @@ namespace TicketPrinter
 			}
 
 
-            return string.Format("^LRY{0}^FO{1},{2}^A{3}{4},{5},{6}^FH_^FD{7}^FS", fmt1, xx, yy, font, rotation == Rotation.None ? "N" : (rotation == Rotation.Right ? "B" : (rotation == Rotation.Left ? "R" : "I")), Prop[font].h * vM, Prop[font].w * hM, EscapeFieldData(s));
+            // Sizes are written with a point whatever the machine's culture, as the printer reads them.
+            return string.Format(System.Globalization.CultureInfo.InvariantCulture, "^LRY{0}^FO{1},{2}^A{3}{4},{5},{6}^FH_^FD{7}^FS", fmt1, xx, yy, font, rotation == Rotation.None ? "N" : (rotation == Rotation.Right ? "B" : (rotation == Rotation.Left ? "R" : "I")), Prop[font].h * vM, Prop[font].w * hM, EscapeFieldData(s));
 
         }
 
