@@ -680,6 +680,7 @@ namespace AlbeDex
 
         public bool IsEqualTo<T>(T oldObject) where T : NSCDBClass2
         {
+            // A null result from DifferrentFields (after an error) throws here.
             return ! DifferrentFields(oldObject).Any();
         }
 
