@@ -241,7 +241,7 @@ namespace AlbeDex
         }
         public static int RunSqlNonQuery(string ConnString, string Sql, int timeout, bool showMessage, SqlParameter[] param)
         {
-            Exception aa; return RunSqlNonQuery(ConnString, Sql, timeout, showMessage, param, out aa);
+            return RunSqlNonQuery(ConnString, Sql, timeout, showMessage, param, out _);
 
         }
         public static int RunSqlNonQuery(string ConnString, string Sql, int timeout, bool showMessage, SqlParameter[] param, out Exception exception, CommandType commandType = CommandType.Text)

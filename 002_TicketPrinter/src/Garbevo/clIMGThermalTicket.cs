@@ -347,7 +347,7 @@ namespace Garbevo
             {
                 // The stub starts at the top of the bitmap when stubFirst is set. Otherwise it
                 // starts 4 inches down, after the ticket body, plus a 15 pixel gap.
-                originalY = ((int)((settings.stubFirst ? 0 : 4) * settings.dpi)) + (int)(15);
+                originalY = (settings.stubFirst ? 0 : 4) * settings.dpi + 15;
 
                 //+"Header+" desc first col
                 if (!string.IsNullOrWhiteSpace(t.Title))

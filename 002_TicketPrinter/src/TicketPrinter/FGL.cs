@@ -371,18 +371,18 @@ namespace TicketPrinter
 
       v += 20;
       int hDate = v;
-      int hh = (int)(210);
-      sb.Append(clFGLFonts.PrintStr(t.dayOfWeek + ", " + t.Month, v, h, hh, (int)(clFGLFonts.Prop[TPFGLFont.Large].bh), TPFGLFont.Large, Allignment.Left, AllignmentVertical.Center, Rotation.Left, out dY, out dX, 1, true));
+      int hh = 210;
+      sb.Append(clFGLFonts.PrintStr(t.dayOfWeek + ", " + t.Month, v, h, hh, clFGLFonts.Prop[TPFGLFont.Large].bh, TPFGLFont.Large, Allignment.Left, AllignmentVertical.Center, Rotation.Left, out dY, out dX, 1, true));
       v += dY;
       int vDate = v;
       v += 5;
-      sb.Append(clFGLFonts.PrintStr(t.Day, v, h, hh, (int)(clFGLFonts.Prop[TPFGLFont.Orator].bh), TPFGLFont.Orator, Allignment.Left, AllignmentVertical.Center, Rotation.Left, out dY, out dX));
+      sb.Append(clFGLFonts.PrintStr(t.Day, v, h, hh, clFGLFonts.Prop[TPFGLFont.Orator].bh, TPFGLFont.Orator, Allignment.Left, AllignmentVertical.Center, Rotation.Left, out dY, out dX));
       v += dY;
-      sb.Append(clFGLFonts.PrintStr(t.Year, v, h, hh, (int)(clFGLFonts.Prop[TPFGLFont.Default].bh), TPFGLFont.Default, Allignment.Left, AllignmentVertical.Center, Rotation.Left, out dY, out dX));
+      sb.Append(clFGLFonts.PrintStr(t.Year, v, h, hh, clFGLFonts.Prop[TPFGLFont.Default].bh, TPFGLFont.Default, Allignment.Left, AllignmentVertical.Center, Rotation.Left, out dY, out dX));
       v += dY + 5;
 
       sb.Append(clFGLFonts.printBox(vDate, h, v - vDate, hh, 1));
-      sb.Append(clFGLFonts.PrintStr(t.Time, v, h, hh, (int)(clFGLFonts.Prop[TPFGLFont.Large].bh), TPFGLFont.Large, Allignment.Left, AllignmentVertical.Center, Rotation.Left, out dY, out dX, 1, true));
+      sb.Append(clFGLFonts.PrintStr(t.Time, v, h, hh, clFGLFonts.Prop[TPFGLFont.Large].bh, TPFGLFont.Large, Allignment.Left, AllignmentVertical.Center, Rotation.Left, out dY, out dX, 1, true));
       v += dY;
 
       // Height of the date block; the location lines are fitted into it.
@@ -615,20 +615,20 @@ namespace TicketPrinter
         hw -= deltaY;
       }
 
-      string iS = "";
-      string ie = "";
+      string inverseStart = "";
+      string inverseEnd = "";
 
       if (inverse)
       {
         // For rotated text the box dimensions are swapped, so the box follows the text's
         // orientation.
-        iS = String.Format("<RC{0},{1}><LT{2}><VX{3}><EI>", hw, hh, horizontal ? maxH : maxL, horizontal ? maxL : maxH);
-        ie = "<DI>";
+        inverseStart = String.Format("<RC{0},{1}><LT{2}><VX{3}><EI>", hw, hh, horizontal ? maxH : maxL, horizontal ? maxL : maxH);
+        inverseEnd = "<DI>";
       }
 
       return String.Format("{7}<{6}><RC{0},{1}><F{2}><HW{3},{4}>{5}{8}", vv, v, (int)font, hw2, HW, s,
                            (rotation == Rotation.Left ? "RL" :
-                            (rotation == Rotation.None ? "NR" : (rotation == Rotation.Right ? "RR" : "RU"))),iS,ie);
+                            (rotation == Rotation.None ? "NR" : (rotation == Rotation.Right ? "RR" : "RU"))),inverseStart,inverseEnd);
     }
 
     public static string printBox(int x, int y, int w, int h, int lineWidth)

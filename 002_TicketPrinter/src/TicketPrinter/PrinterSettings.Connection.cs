@@ -149,14 +149,11 @@ namespace TicketPrinter
         //------------------------------------------------------------------
         public string DefaultPrinterName()
         {
-            PrintDialog dialog;
-            string name = "";
-            dialog = new PrintDialog();
+            PrintDialog dialog = new PrintDialog();
             // A new PrinterSettings object starts with the system default printer, so its name is
             // the default.
             dialog.PrinterSettings = new System.Drawing.Printing.PrinterSettings();
-            name = dialog.PrinterSettings.PrinterName;
-            return name;
+            return dialog.PrinterSettings.PrinterName;
         }
 
         //------------------------------------------------------------------
@@ -256,7 +253,7 @@ namespace TicketPrinter
                                 checking_for_data = true;
                                 // The instance is created for its constructor effect before the
                                 // read thread starts.
-                                var helper = new RawPrinterHelper(this);
+                                new RawPrinterHelper(this);
                                 RawPrinterHelper.start_stop_read_thread();
                                 Display_Text("Bidirectional communication has been established with driver " + pd.PrinterSettings.PrinterName);
                             }
@@ -290,7 +287,7 @@ namespace TicketPrinter
                     FrmUSB.BackColor = active_frame_color;
                     Current_Port = "HID";
                     checking_for_data = true;
-                    var hid = new HIDDevice(this);
+                    new HIDDevice(this);
                     printers_found = scanner();
                     if (printers_found > 0)
                     {
@@ -416,7 +413,7 @@ namespace TicketPrinter
                     CmdRead.Enabled = false;
                     // The instance is created for its constructor effect before the line LEDs are
                     // started.
-                    var serial = new Serial_Port.PortAccess(this);
+                    new Serial_Port.PortAccess(this);
                     Serial_Port.PortAccess.light_init();
                 }
                 // ZPL drivers get an empty ticket sent as soon as the port opens, at 203 dpi with

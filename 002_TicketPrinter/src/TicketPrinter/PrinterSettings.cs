@@ -119,17 +119,16 @@ namespace TicketPrinter
             // A null command means a button click, so the action follows the button caption;
             // callers can force "Connect" or "Disconnect".
             cmd = cmd ?? CmdConnect.Text;
-            bool port_open;
+            bool succeeded;
             if (cmd == "Connect")
             {
                 // If closed, open connection
                 checking_for_data = true;
-                // The instance is created for its constructor effect on PortAccess; the local
-                // itself is not used.
-                var port = new EthernetPort.PortAccess(this);
+                // The instance is created for its constructor effect on PortAccess.
+                new EthernetPort.PortAccess(this);
                 Display_Text("Attempting to open IP port.");
-                port_open = EthernetPort.PortAccess.open_ip(IP_Address.Text);
-                if (port_open)
+                succeeded = EthernetPort.PortAccess.open_ip(IP_Address.Text);
+                if (succeeded)
                 {
                     ipConnected = true;
                     Display_Text("Success - IP port connection completed.");
@@ -149,10 +148,8 @@ namespace TicketPrinter
             else
             {
                 // If open, close connection
-                port_open = EthernetPort.PortAccess.close_ip();
-                // close_ip returns true when the close succeeded, even though the local is named
-                // port_open.
-                if (port_open)
+                succeeded = EthernetPort.PortAccess.close_ip();
+                if (succeeded)
                 {
                     ipConnected = false;
                     CmdConnect.Text = "Connect";
@@ -859,7 +856,7 @@ namespace TicketPrinter
             printer_offline();
         }
 
-        public void spo()
+        public void report_printer_offline()
         {
             DisplayText("Communication Failure - The printer associated with driver " + pd.PrinterSettings.PrinterName + " appears to be offline.");
             DisplayText("Make sure the printer is correctly setup and turned on." +
@@ -1016,8 +1013,7 @@ namespace TicketPrinter
         //------------------------------------------------------------------
         private void CmdPCLFF_Click(object sender, EventArgs e)
         {
-            // The ?? has no effect because string concatenation never yields null.
-            var rw = (char)Ascii.FF + "" ?? "";
+            var rw = (char)Ascii.FF + "";
             choice_index = 5;		// Send opening index number to Choice form
             Transmit(rw, false);
             if (wait_status) wait_for_status();
@@ -1140,8 +1136,7 @@ namespace TicketPrinter
         //------------------------------------------------------------------
         public bool wait_for_xon()
         {
-            bool pass = true;
-            return pass;
+            return true;
         }
 
         //------------------------------------------------------------------
@@ -1263,7 +1258,7 @@ namespace TicketPrinter
             opt.dpi = TPSettings.dpi != 0 ? TPSettings.dpi : PrinterLanguage == PrinterLanguage.FGL ? 300 : 203;
             // Ticket geometry is fixed here at 5.5 by 2 with a stub, so every ticket built through
             // this path has the same layout whatever printer is chosen.
-            opt.paperHeight = (decimal)5.5;
+            opt.paperHeight = 5.5M;
             opt.hasStub = true;
             opt.paperWidth = 2;
 
@@ -1434,9 +1429,8 @@ namespace TicketPrinter
         {
             // ESC followed by 'c' is the two-byte command this code sends to clear download space;
             // the 10 ms pause lets the printer accept it before the next command.
-            Byte code = (Byte)Ascii.ESC;
             byte[] outgoing = new byte[2];
-            outgoing[0] = code;
+            outgoing[0] = (byte)Ascii.ESC;
             outgoing[1] = (Byte)'c';
             Transmitb(outgoing);
             System.Threading.Thread.Sleep(10);
@@ -1485,8 +1479,7 @@ namespace TicketPrinter
             // "<ttf5000>" and a 5009-byte packet.
             string header = "<ttf" + ll.ToString() + ">";
             le = header.Length;
-            byte[] he = new Byte[le];
-            he = System.Text.Encoding.ASCII.GetBytes(header);
+            byte[] he = System.Text.Encoding.ASCII.GetBytes(header);
             lt = ll + le;
             byte[] send_out = new Byte[lt];
 
@@ -1519,9 +1512,7 @@ namespace TicketPrinter
             string header = '<' + file_type + ">" + "<G" + ld.ToString() + ">";
             if (total_ticket_count == 0) header = esc + header;
             le = header.Length;
-            byte[] he = new byte[le];
-
-            he = System.Text.Encoding.ASCII.GetBytes(header);
+            byte[] he = System.Text.Encoding.ASCII.GetBytes(header);
 
             // Three extra bytes are reserved for the "<p>" tail, one for the ESC tail.
             lt = ld + le + (total_ticket_count == 0 ? 1 : 3);

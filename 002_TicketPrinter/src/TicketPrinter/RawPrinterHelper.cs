@@ -104,7 +104,7 @@ namespace TicketPrinter
             }
             if (rc) rc = WritePrinter(Write_Printer_Handle, bytes, bytes.Length, out written) && written == bytes.Length;
             if (!keepOpen) End_Document();
-            if (!rc && form != null && (Printer_Status() & PRINTER_STATUS_OFFLINE) != 0) form.spo();
+            if (!rc && form != null && (Printer_Status() & PRINTER_STATUS_OFFLINE) != 0) form.report_printer_offline();
             return rc;
         }
 

@@ -49,7 +49,7 @@ namespace TicketPrinter
                 int barWidth = (int)(100 * clHelper.Instance.DPIMultiplier);
 
                 // returns from PrintStr
-                TPZPLFont tout;
+                TPZPLFont usedFont;
                 // This is the usable width of 2 inch paper less a 20 dot margin. At 203 DPI it is
                 // 2 * 203 - 20 = 386 dots.
                 int widthOfATicket = 2 * clHelper.Instance.DPI - 20;
@@ -60,7 +60,7 @@ namespace TicketPrinter
                 sb.Append(clZPLFonts.PrintStr(t.CompanyName, paddingFormLeft, marginTop, widthOfATicket,
                             clZPLFonts.Prop[TPZPLFont.G].bh /* height */, TPZPLFont.T,
                             Allignment.Center, AllignmentVertical.Center, Rotation.None,
-                            out elementWidth, out elementHeight, 1, 1, out tout));
+                            out elementWidth, out elementHeight, 1, 1, out usedFont));
 
                 // print box with height of last printed item
                 sb.Append(clZPLFonts.printBox(0, marginTop, widthOfATicket + 20, elementHeight, 0));
@@ -72,7 +72,7 @@ namespace TicketPrinter
                 sb.Append(clZPLFonts.PrintStr(t.Website, paddingFormLeft, marginTop, widthOfATicket,
                              clZPLFonts.Prop[TPZPLFont.G].bh /* hegith */, TPZPLFont.T,
                              Allignment.Center, AllignmentVertical.Center, Rotation.None,
-                             out elementWidth, out elementHeight, 1, 1, out tout));
+                             out elementWidth, out elementHeight, 1, 1, out usedFont));
                 marginTop += elementHeight;
                 marginTop += 20;
                 // fromTop records where the body starts. The titles and serial number are placed
@@ -88,7 +88,7 @@ namespace TicketPrinter
                     sb.Append(clZPLFonts.PrintStr(t.Address, paddingFormLeft, marginTop,
                             availableSpace, clZPLFonts.Prop[TPZPLFont.Q].bh /* height */, TPZPLFont.Q,
                             Allignment.Center, AllignmentVertical.Center, Rotation.Left,
-                            out elementWidth, out elementHeight, 1, 1, out tout));
+                            out elementWidth, out elementHeight, 1, 1, out usedFont));
                     // The text is rotated, so each printed line occupies a column. The next column
                     // starts past the width just used, so the address, venue and notes stand side
                     // by side.
@@ -100,7 +100,7 @@ namespace TicketPrinter
                     sb.Append(clZPLFonts.PrintStr(t.Venue, paddingFormLeft, marginTop,
                             availableSpace, clZPLFonts.Prop[TPZPLFont.Q].bh /* height */, TPZPLFont.Q,
                             Allignment.Center, AllignmentVertical.Center, Rotation.Left,
-                            out elementWidth, out elementHeight, 1, 1, out tout));
+                            out elementWidth, out elementHeight, 1, 1, out usedFont));
                     // This advances past the venue column so that notes, and later the date block,
                     // do not overlap it.
                     paddingFormLeft += elementWidth; 
@@ -111,7 +111,7 @@ namespace TicketPrinter
                     sb.Append(clZPLFonts.PrintStr(t.Notes, paddingFormLeft, marginTop,
                             availableSpace, clZPLFonts.Prop[TPZPLFont.Q].bh /* height */, TPZPLFont.Q,
                             Allignment.Center, AllignmentVertical.Center, Rotation.Left,
-                            out elementWidth, out elementHeight, 1, 1, out tout));
+                            out elementWidth, out elementHeight, 1, 1, out usedFont));
                     // After this line, paddingFormLeft marks the right edge of the address, venue
                     // and notes columns. The date block starts from there.
                     paddingFormLeft += elementWidth; 
@@ -149,7 +149,7 @@ namespace TicketPrinter
                 sb.Append(clZPLFonts.PrintStr(t.Time, paddingFormLeft, marginTop,
                         dateWidth, clZPLFonts.Prop[TPZPLFont.R].bh /* height */, TPZPLFont.R,
                         Allignment.Center, AllignmentVertical.Center, Rotation.Left,
-                        out elementWidth, out elementHeight, 1, 1, out tout, true));
+                        out elementWidth, out elementHeight, 1, 1, out usedFont, true));
                 // Each date part gets its own rotated column, placed one after another across the
                 // paper.
                 paddingFormLeft += elementWidth;
@@ -159,14 +159,14 @@ namespace TicketPrinter
                 sb.Append(clZPLFonts.PrintStr(t.Year, paddingFormLeft, marginTop,
                         dateWidth, clZPLFonts.Prop[TPZPLFont.R].bh /* height */, TPZPLFont.R,
                         Allignment.Center, AllignmentVertical.Center, Rotation.Left,
-                        out elementWidth, out elementHeight, 1, 1, out tout, false));
+                        out elementWidth, out elementHeight, 1, 1, out usedFont, false));
                 paddingFormLeft += elementWidth;
 
                 // print day
                 sb.Append(clZPLFonts.PrintStr(t.Day, paddingFormLeft, marginTop,
                         dateWidth, clZPLFonts.Prop[TPZPLFont.U].bh /* height */, TPZPLFont.U,
                         Allignment.Center, AllignmentVertical.Center, Rotation.Left,
-                        out elementWidth, out elementHeight, 1, 1, out tout, false));
+                        out elementWidth, out elementHeight, 1, 1, out usedFont, false));
                 // This marks the end of the framed region before the weekday and month column is
                 // added.
                 paddingFormLeft += elementWidth;
@@ -176,7 +176,7 @@ namespace TicketPrinter
                 sb.Append(clZPLFonts.PrintStr(t.dayOfWeek + ", " + t.Month, paddingFormLeft, marginTop,
                         dateWidth, clZPLFonts.Prop[TPZPLFont.R].bh /* height */, TPZPLFont.R,
                         Allignment.Center, AllignmentVertical.Center, Rotation.Left,
-                        out elementWidth, out elementHeight, 1, 1, out tout, true));
+                        out elementWidth, out elementHeight, 1, 1, out usedFont, true));
                 // The extra 5 dots leave a gap after the last date column. That gap is included in
                 // lastTimeBox.
                 paddingFormLeft = paddingFormLeft + elementWidth + 5;
@@ -239,7 +239,7 @@ namespace TicketPrinter
                     sb.Append(clZPLFonts.PrintStr(t.PriceAndSC, paddingFormLeft, marginTop,
                                                   dateHeight, clZPLFonts.Prop[bestFont].bh, bestFont,
                                                   Allignment.Center, AllignmentVertical.Center, Rotation.Left,
-                                                  out elementWidth, out elementHeight, 1, 1, out tout));
+                                                  out elementWidth, out elementHeight, 1, 1, out usedFont));
                     // Each line advances by its own printed width plus the common padding, so a
                     // shrunk line still leaves even gaps.
                     paddingFormLeft = paddingFormLeft + elementWidth + maxVerticalPadding;
@@ -250,7 +250,7 @@ namespace TicketPrinter
                     sb.Append(clZPLFonts.PrintStr(t.Location4, paddingFormLeft, marginTop,
                                                   dateHeight, clZPLFonts.Prop[bestFont].bh, bestFont,
                                                   Allignment.Center, AllignmentVertical.Center, Rotation.Left,
-                                                  out elementWidth, out elementHeight, 1, 1, out tout));
+                                                  out elementWidth, out elementHeight, 1, 1, out usedFont));
                     paddingFormLeft = paddingFormLeft + elementWidth + maxVerticalPadding;
                 }
 
@@ -260,7 +260,7 @@ namespace TicketPrinter
                     sb.Append(clZPLFonts.PrintStr(t.Location3, paddingFormLeft, marginTop,
                                                   dateHeight, clZPLFonts.Prop[bestFont].bh, bestFont,
                                                   Allignment.Center, AllignmentVertical.Center, Rotation.Left,
-                                                  out elementWidth, out elementHeight, 1, 1, out tout));
+                                                  out elementWidth, out elementHeight, 1, 1, out usedFont));
                     paddingFormLeft = paddingFormLeft + elementWidth + maxVerticalPadding;
                 }
                 if (!string.IsNullOrWhiteSpace(t.Location2))
@@ -269,7 +269,7 @@ namespace TicketPrinter
                     sb.Append(clZPLFonts.PrintStr(t.Location2, paddingFormLeft, marginTop,
                                                   dateHeight, clZPLFonts.Prop[bestFont].bh, bestFont,
                                                   Allignment.Center, AllignmentVertical.Center, Rotation.Left,
-                                                  out elementWidth, out elementHeight, 1, 1, out tout));
+                                                  out elementWidth, out elementHeight, 1, 1, out usedFont));
                     paddingFormLeft = paddingFormLeft + elementWidth + maxVerticalPadding;
                 }
                 if (!string.IsNullOrWhiteSpace(t.Location1))
@@ -278,7 +278,7 @@ namespace TicketPrinter
                     sb.Append(clZPLFonts.PrintStr(t.Location1, paddingFormLeft, marginTop,
                                                   dateHeight, clZPLFonts.Prop[bestFont].bh, bestFont,
                                                   Allignment.Center, AllignmentVertical.Center, Rotation.Left,
-                                                  out elementWidth, out elementHeight, 1, 1, out tout));
+                                                  out elementWidth, out elementHeight, 1, 1, out usedFont));
                     paddingFormLeft = paddingFormLeft + elementWidth + maxVerticalPadding;
                 }
 
@@ -324,7 +324,7 @@ namespace TicketPrinter
                                                    availableSpace, clZPLFonts.Prop[fittingTT].bh,
                                                    fittingTT,
                                                    Allignment.Center, AllignmentVertical.Center, Rotation.Left,
-                                                   out elementWidth, out elementHeight, 1, 1, out tout));
+                                                   out elementWidth, out elementHeight, 1, 1, out usedFont));
                 }
 
                 // A serial number of zero means none, and then neither the serial number column
@@ -338,7 +338,7 @@ namespace TicketPrinter
                           paddingFormLeft = (int)(widthOfATicket - 5 - clZPLFonts.Prop[TPZPLFont.P].bh), fromTop,
                           fromTop, clZPLFonts.Prop[TPZPLFont.P].bh, TPZPLFont.P,
                           Allignment.Left, AllignmentVertical.Top, Rotation.Left,
-                          out elementWidth, out elementHeight, 1, 1, out tout, false));//not shrinking the font...
+                          out elementWidth, out elementHeight, 1, 1, out usedFont, false));//not shrinking the font...
                 }
 
                 // print stubs if exists
@@ -360,7 +360,7 @@ namespace TicketPrinter
                         sb.Append(clZPLFonts.PrintStr("NO." + t.SerialNumber, paddingFormLeft, marginTop,
                                inStubPadding, clZPLFonts.Prop[TPZPLFont.P].bh, TPZPLFont.P,
                                Allignment.Left, AllignmentVertical.Top, Rotation.None,
-                               out elementWidth, out elementHeight, 1, 1, out tout, false));//not shrinking the font...
+                               out elementWidth, out elementHeight, 1, 1, out usedFont, false));//not shrinking the font...
                         marginTop += elementHeight;
                     }
 
@@ -369,7 +369,7 @@ namespace TicketPrinter
                         sb.Append(clZPLFonts.PrintStr(t.Title, paddingFormLeft, marginTop,
                                inStubPadding, clZPLFonts.Prop[TPZPLFont.Q].bh, TPZPLFont.Q,
                                Allignment.Center, AllignmentVertical.Center, Rotation.None,
-                               out elementWidth, out elementHeight, 1, 1, out tout));
+                               out elementWidth, out elementHeight, 1, 1, out usedFont));
                         marginTop += elementHeight;
                     }
                     if (!string.IsNullOrWhiteSpace(t.Title2))
@@ -377,7 +377,7 @@ namespace TicketPrinter
                         sb.Append(clZPLFonts.PrintStr(t.Title2, paddingFormLeft, marginTop,
                                inStubPadding, clZPLFonts.Prop[TPZPLFont.Q].bh, TPZPLFont.Q,
                                Allignment.Center, AllignmentVertical.Center, Rotation.None,
-                               out elementWidth, out elementHeight, 1, 1, out tout));
+                               out elementWidth, out elementHeight, 1, 1, out usedFont));
                         marginTop += elementHeight;
                     }
 
@@ -390,7 +390,7 @@ namespace TicketPrinter
                          paddingFormLeft, marginTop,
                          stubDateWidth, clZPLFonts.Prop[TPZPLFont.Q].bh, TPZPLFont.Q,
                          Allignment.Center, AllignmentVertical.Center, Rotation.None,
-                         out elementWidth, out elementHeight, 1, 1, out tout, true));
+                         out elementWidth, out elementHeight, 1, 1, out usedFont, true));
                     marginTop += elementHeight;
 
                     // The border in the stub covers only the day and year rows, from here down to
@@ -400,14 +400,14 @@ namespace TicketPrinter
                           paddingFormLeft, marginTop,
                           stubDateWidth, clZPLFonts.Prop[TPZPLFont.Q].bh, TPZPLFont.Q,
                           Allignment.Center, AllignmentVertical.Center, Rotation.None,
-                          out elementWidth, out elementHeight, 1, 1, out tout, false));
+                          out elementWidth, out elementHeight, 1, 1, out usedFont, false));
                     marginTop += elementHeight;
 
                     sb.Append(clZPLFonts.PrintStr(t.Year,
                           paddingFormLeft, marginTop,
                           stubDateWidth, clZPLFonts.Prop[TPZPLFont.P].bh, TPZPLFont.P,
                           Allignment.Center, AllignmentVertical.Center, Rotation.None,
-                          out elementWidth, out elementHeight, 1, 1, out tout, false));
+                          out elementWidth, out elementHeight, 1, 1, out usedFont, false));
                     marginTop += elementHeight;
 
                     int iBottomDateBox = marginTop;
@@ -415,7 +415,7 @@ namespace TicketPrinter
                           paddingFormLeft, marginTop,
                           stubDateWidth, clZPLFonts.Prop[TPZPLFont.Q].bh, TPZPLFont.Q,
                           Allignment.Center, AllignmentVertical.Center, Rotation.None,
-                          out elementWidth, out elementHeight, 1, 1, out tout, true));
+                          out elementWidth, out elementHeight, 1, 1, out usedFont, true));
                     marginTop += elementHeight;
 
                     // border for the dates
@@ -437,35 +437,35 @@ namespace TicketPrinter
                        paddingFormLeft, marginTop,
                        itemSpace, clZPLFonts.Prop[TPZPLFont.Q].bh, TPZPLFont.Q,
                        Allignment.Center, AllignmentVertical.Center, Rotation.None,
-                       out elementWidth, out elementHeight, 1, 1, out tout));
+                       out elementWidth, out elementHeight, 1, 1, out usedFont));
                     marginTop += elementHeight;
 
                     sb.Append(clZPLFonts.PrintStr(t.Location2,
                           paddingFormLeft, marginTop,
                           itemSpace, clZPLFonts.Prop[TPZPLFont.Q].bh, TPZPLFont.Q,
                           Allignment.Center, AllignmentVertical.Center, Rotation.None,
-                          out elementWidth, out elementHeight, 1, 1, out tout));
+                          out elementWidth, out elementHeight, 1, 1, out usedFont));
                     marginTop += elementHeight;
 
                     sb.Append(clZPLFonts.PrintStr(t.Location3,
                           paddingFormLeft, marginTop,
                           itemSpace, clZPLFonts.Prop[TPZPLFont.Q].bh, TPZPLFont.Q,
                           Allignment.Center, AllignmentVertical.Center, Rotation.None,
-                          out elementWidth, out elementHeight, 1, 1, out tout));
+                          out elementWidth, out elementHeight, 1, 1, out usedFont));
                     marginTop += elementHeight;
 
                     sb.Append(clZPLFonts.PrintStr(t.Location4,
                           paddingFormLeft, marginTop,
                           itemSpace, clZPLFonts.Prop[TPZPLFont.Q].bh, TPZPLFont.Q,
                           Allignment.Center, AllignmentVertical.Center, Rotation.None,
-                          out elementWidth, out elementHeight, 1, 1, out tout));
+                          out elementWidth, out elementHeight, 1, 1, out usedFont));
                     marginTop += elementHeight;
 
                     sb.Append(clZPLFonts.PrintStr(t.PriceAndSC,
                           paddingFormLeft, marginTop,
                           itemSpace, clZPLFonts.Prop[TPZPLFont.Q].bh, TPZPLFont.Q,
                           Allignment.Center, AllignmentVertical.Center, Rotation.None,
-                          out elementWidth, out elementHeight, 1, 1, out tout));
+                          out elementWidth, out elementHeight, 1, 1, out usedFont));
                     marginTop += elementHeight;
 
                     // Barcode if exists
@@ -503,14 +503,14 @@ namespace TicketPrinter
 
             sb.Append($"^XA");
 
-            TPZPLFont tout;
+            TPZPLFont usedFont;
             if (t.SerialNumber != 0)
             {
                 sb.Append(clZPLFonts.PrintStr("NO.: " + t.SerialNumber,
                      paddingFormLeft, fromtop, fullWidth,
                      clZPLFonts.Prop[TPZPLFont.P].bh, TPZPLFont.P,
                      Allignment.Left, AllignmentVertical.Top, Rotation.None,
-                     out elementwidth, out elementheight, 1, 1, out tout, false));//not shrinking the font...
+                     out elementwidth, out elementheight, 1, 1, out usedFont, false));//not shrinking the font...
                 // When there is no serial number, the company name starts at the top margin.
                 fromtop += elementheight;
             }
@@ -519,34 +519,34 @@ namespace TicketPrinter
                 paddingFormLeft, fromtop, fullWidth,
                 clZPLFonts.Prop[TPZPLFont.T].bh, TPZPLFont.T,
                 Allignment.Center, AllignmentVertical.Center, Rotation.None,
-                out elementwidth, out elementheight, 1, 1, out tout, true));
+                out elementwidth, out elementheight, 1, 1, out usedFont, true));
 
             fromtop += elementheight;
             // website
             sb.Append(clZPLFonts.PrintStr(t.Website, paddingFormLeft, fromtop, fullWidth,
                             clZPLFonts.Prop[TPZPLFont.T].bh, TPZPLFont.T,
                             Allignment.Center, AllignmentVertical.Top, Rotation.None,
-                            out elementwidth, out elementheight, 1, 1, out tout));
+                            out elementwidth, out elementheight, 1, 1, out usedFont));
             fromtop += elementheight;
 
             // event title
             TPZPLFont eventfont = TPZPLFont.U;
             // The title is passed false as the final argument, as the serial number and the day
-            // and year rows are. Whatever font PrintStr settles on comes back in tout.
+            // and year rows are. Whatever font PrintStr settles on comes back in usedFont.
             sb.Append(clZPLFonts.PrintStr(t.Title, paddingFormLeft, fromtop, fullWidth,
                             clZPLFonts.Prop[eventfont].bh, eventfont,
                             Allignment.Center, AllignmentVertical.Center, Rotation.None,
-                            out elementwidth, out elementheight, 1, 1, out tout, false));
+                            out elementwidth, out elementheight, 1, 1, out usedFont, false));
             fromtop += elementheight;
 
             // Add eventsub if Exeists, with the font the title ended up with
             if (!string.IsNullOrEmpty(t.Title2))
             {
-                // tout is the font the title was printed in, so the subtitle matches it even if
+                // usedFont is the font the title was printed in, so the subtitle matches it even if
                 // the title was shrunk.
-                sb.Append(clZPLFonts.PrintStr(t.Title2, paddingFormLeft, fromtop, fullWidth, clZPLFonts.Prop[tout].bh, tout,
+                sb.Append(clZPLFonts.PrintStr(t.Title2, paddingFormLeft, fromtop, fullWidth, clZPLFonts.Prop[usedFont].bh, usedFont,
                              Allignment.Center, AllignmentVertical.Center, Rotation.None,
-                             out elementwidth, out elementheight, 1, 1, out tout, false));
+                             out elementwidth, out elementheight, 1, 1, out usedFont, false));
                 fromtop += elementheight;
             }
 
@@ -571,7 +571,7 @@ namespace TicketPrinter
                     paddingFormLeft, fromtop, dateWidth,
                     clZPLFonts.Prop[TPZPLFont.R].bh, TPZPLFont.R,
                     Allignment.Center, AllignmentVertical.Center, Rotation.None,
-                    out elementwidth, out elementheight, 1, 1, out tout, true));
+                    out elementwidth, out elementheight, 1, 1, out usedFont, true));
             fromtop += elementheight;
 
             // day of the month
@@ -580,7 +580,7 @@ namespace TicketPrinter
                     paddingFormLeft, fromtop, dateWidth,
                     clZPLFonts.Prop[TPZPLFont.U].bh /* height */, TPZPLFont.U,
                     Allignment.Center, AllignmentVertical.Center, Rotation.None,
-                    out elementwidth, out elementheight, 1, 1, out tout, false));
+                    out elementwidth, out elementheight, 1, 1, out usedFont, false));
             fromtop += elementheight;
 
             // year
@@ -588,7 +588,7 @@ namespace TicketPrinter
                     paddingFormLeft, fromtop, dateWidth,
                     clZPLFonts.Prop[TPZPLFont.R].bh /* height */, TPZPLFont.R,
                     Allignment.Center, AllignmentVertical.Center, Rotation.None,
-                    out elementwidth, out elementheight, 1, 1, out tout, false));
+                    out elementwidth, out elementheight, 1, 1, out usedFont, false));
             fromtop += elementheight;
 
             // time
@@ -597,7 +597,7 @@ namespace TicketPrinter
                     paddingFormLeft, fromtop, dateWidth,
                     clZPLFonts.Prop[TPZPLFont.R].bh /* height */, TPZPLFont.R,
                     Allignment.Center, AllignmentVertical.Center, Rotation.None,
-                    out elementwidth, out elementheight, 1, 1, out tout, true));
+                    out elementwidth, out elementheight, 1, 1, out usedFont, true));
             fromtop += elementheight;
 
             // dateBlockHeight covers all four date rows. It sets both the vertical centring of the
@@ -643,7 +643,7 @@ namespace TicketPrinter
                 sb.Append(clZPLFonts.PrintStr(t.Location1, paddingFormLeft, fromtop,
                                               locationWidth, clZPLFonts.Prop[sectorfont].bh, sectorfont,
                                               Allignment.Center, AllignmentVertical.Center, Rotation.None,
-                                              out elementwidth, out elementheight, 1, 1, out tout));
+                                              out elementwidth, out elementheight, 1, 1, out usedFont));
                 fromtop = fromtop + elementheight + verticalPadding;
             }
             if (!string.IsNullOrWhiteSpace(t.Location2))
@@ -651,7 +651,7 @@ namespace TicketPrinter
                 sb.Append(clZPLFonts.PrintStr(t.Location2, paddingFormLeft, fromtop,
                                               locationWidth, clZPLFonts.Prop[sectorfont].bh, sectorfont,
                                               Allignment.Center, AllignmentVertical.Center, Rotation.None,
-                                              out elementwidth, out elementheight, 1, 1, out tout));
+                                              out elementwidth, out elementheight, 1, 1, out usedFont));
                 fromtop = fromtop + elementheight + verticalPadding;
             }
             if (!string.IsNullOrWhiteSpace(t.Location3))
@@ -659,7 +659,7 @@ namespace TicketPrinter
                 sb.Append(clZPLFonts.PrintStr(t.Location3, paddingFormLeft, fromtop,
                                               locationWidth, clZPLFonts.Prop[sectorfont].bh, sectorfont,
                                               Allignment.Center, AllignmentVertical.Center, Rotation.None,
-                                              out elementwidth, out elementheight, 1, 1, out tout));
+                                              out elementwidth, out elementheight, 1, 1, out usedFont));
                 fromtop = fromtop + elementheight + verticalPadding;
             }
             if (!string.IsNullOrWhiteSpace(t.Location4))
@@ -667,7 +667,7 @@ namespace TicketPrinter
                 sb.Append(clZPLFonts.PrintStr(t.Location4, paddingFormLeft, fromtop,
                                               locationWidth, clZPLFonts.Prop[sectorfont].bh, sectorfont,
                                               Allignment.Center, AllignmentVertical.Center, Rotation.None,
-                                              out elementwidth, out elementheight, 1, 1, out tout));
+                                              out elementwidth, out elementheight, 1, 1, out usedFont));
                 fromtop = fromtop + elementheight + verticalPadding;
             }
             if (!string.IsNullOrWhiteSpace(t.PriceAndSC))
@@ -675,7 +675,7 @@ namespace TicketPrinter
                 sb.Append(clZPLFonts.PrintStr(t.PriceAndSC, paddingFormLeft, fromtop,
                                               locationWidth, clZPLFonts.Prop[sectorfont].bh, sectorfont,
                                               Allignment.Center, AllignmentVertical.Center, Rotation.None,
-                                              out elementwidth, out elementheight, 1, 1, out tout));
+                                              out elementwidth, out elementheight, 1, 1, out usedFont));
                 fromtop = fromtop + elementheight + verticalPadding;
             }
 
@@ -686,7 +686,7 @@ namespace TicketPrinter
                     paddingFormLeft, fromtop,
                     fullWidth, clZPLFonts.Prop[TPZPLFont.Q].bh /* height */, TPZPLFont.Q,
                     Allignment.Center, AllignmentVertical.Center, Rotation.None,
-                    out elementwidth, out elementheight, 1, 1, out tout));
+                    out elementwidth, out elementheight, 1, 1, out usedFont));
             fromtop += elementheight;
 
             // venue
@@ -694,7 +694,7 @@ namespace TicketPrinter
                     paddingFormLeft, fromtop,
                     fullWidth, clZPLFonts.Prop[TPZPLFont.Q].bh /* height */, TPZPLFont.Q,
                     Allignment.Center, AllignmentVertical.Center, Rotation.None,
-                    out elementwidth, out elementheight, 1, 1, out tout));
+                    out elementwidth, out elementheight, 1, 1, out usedFont));
             fromtop += elementheight;
 
             // address
@@ -702,7 +702,7 @@ namespace TicketPrinter
                     paddingFormLeft, fromtop,
                     fullWidth, clZPLFonts.Prop[TPZPLFont.Q].bh /* height */, TPZPLFont.Q,
                     Allignment.Center, AllignmentVertical.Center, Rotation.None,
-                    out elementwidth, out elementheight, 1, 1, out tout));
+                    out elementwidth, out elementheight, 1, 1, out usedFont));
             fromtop += elementheight;
 
             // print barcode

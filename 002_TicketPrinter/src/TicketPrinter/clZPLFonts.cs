@@ -73,9 +73,9 @@ namespace TicketPrinter
 		public clZPLFonts (int w, int h, int bw, int bh, bool scalable = false)	
 		{
             double scalableRatio = scalable ? 2.82 : 1.0;
-			this.w = ((double)w) / scalableRatio;
+			this.w = w / scalableRatio;
 			this.h = h;
-			this.bw = ((double)bw) / scalableRatio;
+			this.bw = bw / scalableRatio;
 			this.bh = bh;
             this.scalable = scalable;
 		}
