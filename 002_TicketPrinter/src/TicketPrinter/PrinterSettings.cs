@@ -571,7 +571,7 @@ namespace TicketPrinter
                     // Out of tickets and jams set recovery so that the next X-On plays the
                     // thank-you sound once and clears the flag.
                     case 0x10: s = "Out of Tickets"; sound = "load.wav"; recovery = true; break;
-                    case 0x11:
+                    case XON:
                         s = "X-On";
                         if (recovery == true)
                         {
@@ -664,7 +664,7 @@ namespace TicketPrinter
                     case 0x9: s = "Valid Checksum"; break;
                     case 0xF: s = "Low Paper"; break;
                     case 0x10: s = "Out of Tickets"; sound = "load.wav"; recovery = true; break;
-                    case 0x11:
+                    case XON:
                         s = "X-On";
                         if (recovery == true)
                         {
