@@ -4,7 +4,7 @@
 set -e
 cd "$(dirname "$0")"
 dotnet build TicketPrinter.slnx
-APP="$PWD/002_TicketPrinter/bin/Debug/net48"
+APP="$PWD/TicketPrinter/bin/Debug/net48"
 source stubs/standins.sh
 standins_start "$APP"
 trap standins_stop EXIT
