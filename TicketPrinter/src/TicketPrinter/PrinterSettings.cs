@@ -177,8 +177,8 @@ namespace TicketPrinter
 
             // Find_Baud tries baud settings on its own; on success the settings it found are
             // copied into the serial boxes.
-            bool Serial = Serial_Port.PortAccess.Find_Baud(Txtinterface.Text);	// Determine baud rate automatically
-            if (Serial == true)
+            bool baudFound = Serial_Port.PortAccess.Find_Baud(Txtinterface.Text);	// Determine baud rate automatically
+            if (baudFound == true)
             {
                 TxtBaud.Text = Serial_Port.PortAccess.baud.ToString();
                 TxtParity.Text = Serial_Port.PortAccess.parity.ToString();

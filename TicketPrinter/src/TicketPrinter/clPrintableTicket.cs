@@ -101,7 +101,7 @@ namespace TicketPrinter
             Notes = notes.Trim(new char[] { '"', ' ' });
             Address = address.Trim(new char[] { '"', ' ' });
             Barcode = barcode;
-            CompanyName = companyName.Trim(new char[] { '"', ' ' }); ;
+            CompanyName = companyName.Trim(new char[] { '"', ' ' });
             Date = date;
             Gate = "G: " + g.Trim(new char[] { '"', ' ' });
 
